@@ -58,4 +58,11 @@ namespace GalvaTia
         [DataMember]
         public decimal HoursWorked { get; set; }
     }
+    /// <summary>
+    /// Status numbers the HR procedures store (db/schema.sql): 1 saved, 2 submitted, 3 approved, 4 rejected, 5 cancelled.
+    /// </summary>
+    public enum CompOffRequestStatus
+    {
+        Rejected = 4
+    }
 }

@@ -297,6 +297,7 @@ namespace GalvaTia
             string EmpuserID = "";
             int TRID = 0;
             decimal TotalCost = 0;
+            string ProjectID = "";
             ReturnObject objReturn = new ReturnObject();
 
             try
@@ -306,7 +307,6 @@ namespace GalvaTia
                 string ClientContactNumber = "";
                 string Destination = "";
                 string Purpose = "";
-                string ProjectID = "";
                 string ProectMgrId = "";
                 string CurrencyCode = "";
                 decimal OutOfMumbaiTravelCost = 0;

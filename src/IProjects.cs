@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Web;
 using System.IO;
-using DAL;
 using log4net;
 using Newtonsoft.Json;
 

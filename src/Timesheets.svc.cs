@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.Serialization.Json;
 using System.Data;
 using System.Configuration;
-using GalvaTia.CSPCommon;
 using GalvaTia;
 using System.IO;
 using Newtonsoft.Json;

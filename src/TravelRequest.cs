@@ -89,4 +89,11 @@ namespace GalvaTia
         [DataMember]
         public string CurrencyCode { get; set; }
     }
+    /// <summary>
+    /// Status numbers the HR procedures store (db/schema.sql): 1 saved, 2 submitted, 3 approved, 4 rejected, 5 cancelled.
+    /// </summary>
+    public enum TravelRequestStatus
+    {
+        Rejected = 4
+    }
 }

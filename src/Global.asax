@@ -1,0 +1,1 @@
+<%@ Application Inherits="GalvaTia.Global" Language="C#" %>

@@ -1,0 +1,34 @@
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GalvaTia.Tests;
+
+/// <summary>The ReturnObject a service answers, with Data parsed from its JSON text.</summary>
+public record Reply(JsonNode? Data, int Status, string? ErrMsg)
+{
+    public JsonArray Rows => Data as JsonArray ?? new JsonArray();
+}
+
+/// <summary>Posts JSON to the running service (GALVATIA_URL, else http://127.0.0.1:8080/), as its clients do.</summary>
+public static class Api
+{
+    static readonly HttpClient Client = new()
+    {
+        BaseAddress = new Uri(Environment.GetEnvironmentVariable("GALVATIA_URL") ?? "http://127.0.0.1:8080/"),
+    };
+
+    public static async Task<Reply> Post(string service, string operation, object body)
+    {
+        var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
+        using var response = await Client.PostAsync($"{service}.svc/{operation}", content);
+        response.EnsureSuccessStatusCode();
+        var reply = JsonNode.Parse(await response.Content.ReadAsStringAsync())!;
+        var data = (string?)reply["Data"];
+        return new Reply(string.IsNullOrEmpty(data) ? null : JsonNode.Parse(data),
+            (int)reply["Status"]!, (string?)reply["ErrMsg"]);
+    }
+
+    /// <summary>A short text that no other test run uses, for codes and names.</summary>
+    public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..6].ToUpperInvariant();
+}
