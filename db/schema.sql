@@ -25,3 +25,73 @@ CREATE TABLE Module (ModuleID INT AUTO_INCREMENT PRIMARY KEY, ModuleName VARCHAR
 CREATE TABLE SubModule (
   SubModuleID INT AUTO_INCREMENT PRIMARY KEY, SubModuleName VARCHAR(100) NOT NULL, ModuleID INT NOT NULL,
   UNIQUE (ModuleID, SubModuleName), FOREIGN KEY (ModuleID) REFERENCES Module (ModuleID));
+
+-- Members
+CREATE TABLE Roles (RoleID INT PRIMARY KEY, RoleName VARCHAR(50) NOT NULL);
+INSERT INTO Roles VALUES (1,'Administrator'),(2,'HR'),(3,'Project Manager'),(4,'Employee'),(5,'Customer');
+
+CREATE TABLE Countries (CountryID INT PRIMARY KEY, CountryName VARCHAR(100) NOT NULL);
+INSERT INTO Countries VALUES (1,'India'),(2,'United Arab Emirates'),(3,'United States');
+
+CREATE TABLE States (StateID INT PRIMARY KEY, StateName VARCHAR(100) NOT NULL, CountryID INT NOT NULL);
+INSERT INTO States VALUES (1,'Maharashtra',1),(2,'Gujarat',1),(3,'Karnataka',1),(4,'Tamil Nadu',1),(5,'Delhi',1),
+  (6,'Dubai',2),(7,'California',3);
+
+CREATE TABLE Address (
+  AddressID INT AUTO_INCREMENT PRIMARY KEY, Address VARCHAR(500), City VARCHAR(100), PIN VARCHAR(10), StateID INT,
+  CountryName VARCHAR(100), Region VARCHAR(100), LandlineNo VARCHAR(20), MobileNo1 VARCHAR(20), MobileNo2 VARCHAR(20));
+
+CREATE TABLE Customer (
+  CustomerID VARCHAR(50) PRIMARY KEY, CompanyName VARCHAR(200), GSTNumber VARCHAR(20), PANNumber VARCHAR(20),
+  AddressID INT, IsActive TINYINT(1) NOT NULL DEFAULT 1, SendTicketAgeingEmail TINYINT(1) NOT NULL DEFAULT 0);
+
+CREATE TABLE CustomerContact (
+  CustomerContactID INT AUTO_INCREMENT PRIMARY KEY, CustomerID VARCHAR(50) NOT NULL, FirstName VARCHAR(100),
+  MiddleName VARCHAR(100), LastName VARCHAR(100), Gender VARCHAR(10));
+
+CREATE TABLE Employee (
+  EmployeeID VARCHAR(50) PRIMARY KEY, FirstName VARCHAR(100), MiddleName VARCHAR(100), LastName VARCHAR(100),
+  Gender VARCHAR(10), MaritalStatus VARCHAR(20), BirthDate DATE, AnniversaryDate DATE, Designation VARCHAR(100),
+  DepartmentID INT, JoinDate DATE, ConfirmationDate DATE, LeaveDate DATE, EContactName VARCHAR(100),
+  EContactNo VARCHAR(20), PersonalEmailID VARCHAR(100), PassportNo VARCHAR(20), PassportExpDate DATE,
+  AadhaarNo VARCHAR(20), PANNo VARCHAR(20), IsActive INT NOT NULL DEFAULT 1, HighestEducation VARCHAR(100),
+  YearOfPassing INT, MSCertName VARCHAR(100), MSCertID VARCHAR(50), MSCertYearOfPassing INT, SoftwareSkills TEXT,
+  OtherSkills TEXT, PrevCompName VARCHAR(200), PrevLocation VARCHAR(100), PrevDesignation VARCHAR(100),
+  PrevReportingMgr VARCHAR(100), PrevMonthsWorked INT, ResonForLeaving VARCHAR(500), BankName VARCHAR(100),
+  BankAccNo VARCHAR(50), IFSCCode VARCHAR(20), BankBranch VARCHAR(100), BankCity VARCHAR(100),
+  EduDocRecd INT NOT NULL DEFAULT 0, MSCertDocRecd INT NOT NULL DEFAULT 0, CommAddDocRecd INT NOT NULL DEFAULT 0,
+  PermAddDocRecd INT NOT NULL DEFAULT 0, AadhaarDocRecd INT NOT NULL DEFAULT 0, PanCardRecd INT NOT NULL DEFAULT 0,
+  PassportRecd INT NOT NULL DEFAULT 0, IsApprovalUser INT NOT NULL DEFAULT 0, IsProjectManager INT NOT NULL DEFAULT 0,
+  IsHR INT NOT NULL DEFAULT 0, CContactName VARCHAR(100), AddressID INT, PContactName VARCHAR(100), PAddressID INT,
+  MachineId VARCHAR(50), NAVEmpDimCode VARCHAR(50), NAVVendorNo VARCHAR(50),
+  Photo LONGBLOB, PhotoContentType VARCHAR(50), PhotoFileName VARCHAR(255));
+
+-- Passwords are kept as SHA-256 hashes. The administrator seeded here logs in as admin / admin.
+CREATE TABLE Users (
+  UserID VARCHAR(50) PRIMARY KEY, UserPwd CHAR(64) NOT NULL, RoleID INT NOT NULL, EmployeeID VARCHAR(50),
+  CustomerContactID INT, IsActive TINYINT(1) NOT NULL DEFAULT 1, LastLoginDt DATETIME, ResetPwdUID VARCHAR(64),
+  ResetPwdUIDDate DATETIME, ModifiedBy VARCHAR(50), ModifiedOn DATETIME,
+  FOREIGN KEY (RoleID) REFERENCES Roles (RoleID));
+INSERT INTO Users (UserID, UserPwd, RoleID) VALUES ('admin', SHA2('admin', 256), 1);
+
+-- The one row of application settings
+CREATE TABLE AppSettings (
+  SettingsID INT PRIMARY KEY, AllowTicketReopenAfterDays INT NOT NULL DEFAULT 0, MinTSCommentsChars INT NOT NULL DEFAULT 0,
+  PermamentClosedTicketAfterDays INT NOT NULL DEFAULT 0, WorkingHoursPerDay INT NOT NULL DEFAULT 8,
+  BREPDays INT NOT NULL DEFAULT 0, AMCDays INT NOT NULL DEFAULT 0, MailAuthUser VARCHAR(100), MailAuthPass VARCHAR(100),
+  MailServer VARCHAR(100), MailPort VARCHAR(10), MailEnableSSL TINYINT(1) NOT NULL DEFAULT 0, CompanyName VARCHAR(200),
+  Address VARCHAR(500), City VARCHAR(100), Pin VARCHAR(10), StateID INT, LandlineNo VARCHAR(20), Mobile1 VARCHAR(20),
+  Mobile2 VARCHAR(20), SupportEmail VARCHAR(100), Website VARCHAR(100), Allow20TicketIDs TEXT,
+  CLPerMonth DECIMAL(5,2) NOT NULL DEFAULT 0, SLPerMonth DECIMAL(5,2) NOT NULL DEFAULT 0,
+  AllowTimesheetForDays INT NOT NULL DEFAULT 0, AllowODForDays INT NOT NULL DEFAULT 0,
+  AllowLeaveRequestForDays INT NOT NULL DEFAULT 0, PeriodLockDate DATE, MinHoursForHalfCompOff INT NOT NULL DEFAULT 0,
+  MinHoursForFullCompOff INT NOT NULL DEFAULT 0, ModifiedBy VARCHAR(50), ModifiedOn DATETIME);
+INSERT INTO AppSettings (SettingsID) VALUES (1);
+
+CREATE TABLE Grade (
+  GradeID INT AUTO_INCREMENT PRIMARY KEY, Grade VARCHAR(50) NOT NULL UNIQUE, Description VARCHAR(255),
+  ImplementationIncPerc DECIMAL(9,4) NOT NULL DEFAULT 0, SupportIncPerc DECIMAL(9,4) NOT NULL DEFAULT 0);
+
+CREATE TABLE EmployeeGrading (
+  EmployeeID VARCHAR(50) NOT NULL, StartDate DATE NOT NULL, GradeID INT NOT NULL, EndDate DATE,
+  ModifiedBy VARCHAR(50), ModifiedOn DATETIME, PRIMARY KEY (EmployeeID, StartDate));

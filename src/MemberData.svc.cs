@@ -1463,6 +1463,7 @@ namespace GalvaTia
 
                 objParamCollection.Add(new DBParameter("@PrevCompName", strPrevCompName));
                 objParamCollection.Add(new DBParameter("@PrevLocation", strPrevLocation));
+                objParamCollection.Add(new DBParameter("@PrevDesignation", strPrevDesignation));
                 objParamCollection.Add(new DBParameter("@PrevReportingMgr", strPrevReportingMgr));
                 objParamCollection.Add(new DBParameter("@PrevMonthsWorked", nPrevMonthsWorked));
                 objParamCollection.Add(new DBParameter("@ReasonForLeaving", strReasonForLeaving));

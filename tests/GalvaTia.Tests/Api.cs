@@ -1,6 +1,7 @@
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using MySqlConnector;
 
 namespace GalvaTia.Tests;
 
@@ -31,4 +32,16 @@ public static class Api
 
     /// <summary>A short text that no other test run uses, for codes and names.</summary>
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..6].ToUpperInvariant();
+
+    /// <summary>Reads one value from the service's database, as a reader outside the service would (e.g. of a mail).</summary>
+    public static async Task<object?> DbScalar(string sql, params (string Name, object Value)[] parameters)
+    {
+        await using var connection = new MySqlConnection(
+            Environment.GetEnvironmentVariable("GALVATIA_DB") ?? "Server=localhost;Database=galvatia;User ID=galvatia;Password=galvatia");
+        await connection.OpenAsync();
+        await using var command = new MySqlCommand(sql, connection);
+        foreach (var (name, value) in parameters)
+            command.Parameters.AddWithValue(name, value);
+        return await command.ExecuteScalarAsync();
+    }
 }

@@ -1,0 +1,381 @@
+-- Procedures of MemberData.svc: login and password reset, users and roles, states and countries, employees,
+-- settings, grades.
+DELIMITER //
+
+-- Inserts the address when AddressID is 0 (and hands back its new ID), else updates it.
+CREATE PROCEDURE SaveAddressRow(INOUT pAddressID INT, IN pAddress VARCHAR(500), IN pCity VARCHAR(100), IN pPIN VARCHAR(10),
+  IN pStateID INT, IN pCountryName VARCHAR(100), IN pRegion VARCHAR(100), IN pLandlineNo VARCHAR(20),
+  IN pMobileNo1 VARCHAR(20), IN pMobileNo2 VARCHAR(20))
+BEGIN
+  IF IFNULL(pAddressID, 0) = 0 OR NOT EXISTS (SELECT 1 FROM Address a WHERE a.AddressID = pAddressID) THEN
+    INSERT INTO Address (Address, City, PIN, StateID, CountryName, Region, LandlineNo, MobileNo1, MobileNo2)
+    VALUES (pAddress, pCity, pPIN, pStateID, pCountryName, pRegion, pLandlineNo, pMobileNo1, pMobileNo2);
+    SET pAddressID = LAST_INSERT_ID();
+  ELSE
+    UPDATE Address a SET a.Address = pAddress, a.City = pCity, a.PIN = pPIN, a.StateID = pStateID,
+      a.CountryName = IFNULL(pCountryName, a.CountryName), a.Region = IFNULL(pRegion, a.Region),
+      a.LandlineNo = pLandlineNo, a.MobileNo1 = pMobileNo1, a.MobileNo2 = pMobileNo2
+    WHERE a.AddressID = pAddressID;
+  END IF;
+END //
+
+-- Users joined with the employee or customer contact they are linked to
+CREATE VIEW UserDetails AS
+  SELECT u.UserID, COALESCE(NULLIF(CONCAT_WS(' ', e.FirstName, e.LastName), ''), NULLIF(CONCAT_WS(' ', cc.FirstName, cc.LastName), ''), u.UserID) AS UserName,
+         u.RoleID, r.RoleName, u.IsActive, u.RoleID = 1 AS IsAdmin, u.LastLoginDt, u.EmployeeID, u.CustomerContactID,
+         cc.CustomerID, c.CompanyName AS CustomerName
+  FROM Users u JOIN Roles r ON r.RoleID = u.RoleID
+  LEFT JOIN Employee e ON e.EmployeeID = u.EmployeeID
+  LEFT JOIN CustomerContact cc ON cc.CustomerContactID = u.CustomerContactID
+  LEFT JOIN Customer c ON c.CustomerID = cc.CustomerID //
+
+CREATE PROCEDURE MemberLogin(IN id VARCHAR(50), IN pwd VARCHAR(100))
+proc: BEGIN
+  DECLARE vActive INT DEFAULT (SELECT u.IsActive FROM Users u WHERE u.UserID = id AND u.UserPwd = SHA2(pwd, 256));
+  IF vActive IS NULL THEN
+    SELECT id AS UserID; SELECT 1 AS Status, 'Invalid user ID or password.' AS ErrMsg; LEAVE proc;
+  END IF;
+  IF vActive = 0 THEN
+    SELECT id AS UserID; SELECT 2 AS Status, 'The user is not active.' AS ErrMsg; LEAVE proc;
+  END IF;
+  SELECT * FROM UserDetails d WHERE d.UserID = id;
+  UPDATE Users u SET u.LastLoginDt = NOW() WHERE u.UserID = id;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GenerateForgotPwdUID(IN UserID VARCHAR(50))
+proc: BEGIN
+  IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.UserID = UserID AND u.IsActive = 1) THEN
+    SELECT UserID; SELECT 1 AS Status, 'Unknown or inactive user.' AS ErrMsg; LEAVE proc;
+  END IF;
+  UPDATE Users u SET u.ResetPwdUID = UUID(), u.ResetPwdUIDDate = NOW() WHERE u.UserID = UserID;
+  SELECT UserID;
+  SELECT 0 AS Status, 'A password reset link has been generated.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE CheckAllowResetPwd(IN UserID VARCHAR(50), IN UID VARCHAR(64))
+BEGIN
+  DECLARE vValid INT DEFAULT (SELECT COUNT(*) FROM Users u WHERE u.UserID = UserID AND u.ResetPwdUID = UID);
+  SELECT UserID, vValid > 0 AS AllowReset;
+  SELECT IF(vValid > 0, 0, 1) AS Status, IF(vValid > 0, '', 'The reset link is invalid or has been used.') AS ErrMsg;
+END //
+
+CREATE PROCEDURE ChangePassword(IN UserID VARCHAR(50), IN UID VARCHAR(64), IN UserPwd VARCHAR(100))
+proc: BEGIN
+  IF IFNULL(UserPwd, '') = '' OR NOT EXISTS (SELECT 1 FROM Users u WHERE u.UserID = UserID AND u.ResetPwdUID = UID) THEN
+    SELECT UserID; SELECT 1 AS Status, 'The reset link is invalid or has been used.' AS ErrMsg; LEAVE proc;
+  END IF;
+  UPDATE Users u SET u.UserPwd = SHA2(UserPwd, 256), u.ResetPwdUID = NULL, u.ResetPwdUIDDate = NULL
+  WHERE u.UserID = UserID;
+  SELECT UserID;
+  SELECT 0 AS Status, 'The password has been changed.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetUsers(IN UserID VARCHAR(50))
+BEGIN
+  SELECT * FROM UserDetails d WHERE IFNULL(UserID, '') = '' OR d.UserID = UserID ORDER BY d.UserID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveUser(IN RecMode VARCHAR(20), IN UserID VARCHAR(50), IN UserPwd VARCHAR(100), IN RoleID INT,
+  IN EmployeeID VARCHAR(50), IN CustomerContactID INT, IN UserStatus TINYINT(1), IN LoggedInUserID VARCHAR(50))
+proc: BEGIN
+  DECLARE vExists INT DEFAULT (SELECT COUNT(*) FROM Users u WHERE u.UserID = UserID);
+  SET EmployeeID = NULLIF(EmployeeID, ''), CustomerContactID = NULLIF(CustomerContactID, 0);
+  IF IFNULL(UserID, '') = '' OR NOT EXISTS (SELECT 1 FROM Roles r WHERE r.RoleID = RoleID) THEN
+    SELECT UserID; SELECT 1 AS Status, 'A user ID and a known role are required.' AS ErrMsg; LEAVE proc;
+  END IF;
+  IF UPPER(LEFT(IFNULL(RecMode, ''), 1)) IN ('I', 'A') THEN
+    IF vExists > 0 THEN
+      SELECT UserID; SELECT 2 AS Status, CONCAT('User ', UserID, ' already exists.') AS ErrMsg; LEAVE proc;
+    END IF;
+    IF IFNULL(UserPwd, '') = '' THEN
+      SELECT UserID; SELECT 1 AS Status, 'A password is required.' AS ErrMsg; LEAVE proc;
+    END IF;
+    INSERT INTO Users (UserID, UserPwd, RoleID, EmployeeID, CustomerContactID, IsActive, ModifiedBy, ModifiedOn)
+    VALUES (UserID, SHA2(UserPwd, 256), RoleID, EmployeeID, CustomerContactID, UserStatus, LoggedInUserID, NOW());
+  ELSEIF vExists = 0 THEN
+    SELECT UserID; SELECT 3 AS Status, CONCAT('User ', UserID, ' not found.') AS ErrMsg; LEAVE proc;
+  ELSE
+    UPDATE Users u SET u.UserPwd = IF(IFNULL(UserPwd, '') = '', u.UserPwd, SHA2(UserPwd, 256)), u.RoleID = RoleID,
+      u.EmployeeID = EmployeeID, u.CustomerContactID = CustomerContactID, u.IsActive = UserStatus,
+      u.ModifiedBy = LoggedInUserID, u.ModifiedOn = NOW()
+    WHERE u.UserID = UserID;
+  END IF;
+  SELECT UserID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteUser(IN UserID VARCHAR(50))
+BEGIN
+  DELETE u FROM Users u WHERE u.UserID = UserID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'User not found.') AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetRoles(IN RoleID INT)
+BEGIN
+  SELECT r.RoleID, r.RoleName FROM Roles r WHERE IFNULL(RoleID, 0) = 0 OR r.RoleID = RoleID ORDER BY r.RoleID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetStates(IN StateID INT)
+BEGIN
+  SELECT s.StateID, s.StateName, s.CountryID, c.CountryName FROM States s JOIN Countries c ON c.CountryID = s.CountryID
+  WHERE IFNULL(StateID, 0) = 0 OR s.StateID = StateID ORDER BY s.StateName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetCountries(IN CountryID INT)
+BEGIN
+  SELECT c.CountryID, c.CountryName FROM Countries c WHERE IFNULL(CountryID, 0) = 0 OR c.CountryID = CountryID
+  ORDER BY c.CountryName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Employees with their department, user and both addresses
+CREATE VIEW EmployeeList AS
+  SELECT e.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, e.FirstName, e.MiddleName, e.LastName,
+         e.Gender, e.MaritalStatus, e.BirthDate, e.AnniversaryDate, e.Designation, e.DepartmentID, d.DepartmentName,
+         e.JoinDate, e.ConfirmationDate, e.LeaveDate, e.EContactName, e.EContactNo, e.PersonalEmailID, e.PassportNo,
+         e.PassportExpDate, e.AadhaarNo, e.PANNo, e.IsActive, e.HighestEducation, e.YearOfPassing, e.MSCertName,
+         e.MSCertID, e.MSCertYearOfPassing, e.SoftwareSkills, e.OtherSkills, e.PrevCompName, e.PrevLocation,
+         e.PrevDesignation, e.PrevReportingMgr, e.PrevMonthsWorked, e.ResonForLeaving, e.BankName, e.BankAccNo,
+         e.IFSCCode, e.BankBranch, e.BankCity, e.EduDocRecd, e.MSCertDocRecd, e.CommAddDocRecd, e.PermAddDocRecd,
+         e.AadhaarDocRecd, e.PanCardRecd, e.PassportRecd, e.IsApprovalUser, e.IsProjectManager, e.IsHR,
+         e.MachineId, e.NAVEmpDimCode, e.NAVVendorNo, u.UserID,
+         e.CContactName, e.AddressID, ca.Address, ca.City, ca.PIN, ca.StateID, cs.StateName, ca.LandlineNo,
+         ca.MobileNo1, ca.MobileNo2,
+         e.PContactName, e.PAddressID, pa.Address AS PAddress, pa.City AS PCity, pa.PIN AS PPIN, pa.StateID AS PStateID,
+         ps.StateName AS PStateName, pa.LandlineNo AS PLandlineNo, pa.MobileNo1 AS PMobileNo1, pa.MobileNo2 AS PMobileNo2
+  FROM Employee e LEFT JOIN Department d ON d.DepartmentID = e.DepartmentID
+  LEFT JOIN Users u ON u.EmployeeID = e.EmployeeID
+  LEFT JOIN Address ca ON ca.AddressID = e.AddressID LEFT JOIN States cs ON cs.StateID = ca.StateID
+  LEFT JOIN Address pa ON pa.AddressID = e.PAddressID LEFT JOIN States ps ON ps.StateID = pa.StateID //
+
+CREATE PROCEDURE GetEmployees(IN EmployeeID VARCHAR(50))
+BEGIN
+  SELECT * FROM EmployeeList l WHERE IFNULL(EmployeeID, '') = '' OR l.EmployeeID = EmployeeID ORDER BY l.EmployeeID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveEmployee(IN RecMode VARCHAR(20), IN EmployeeID VARCHAR(50), IN FirstName VARCHAR(100),
+  IN MiddleName VARCHAR(100), IN LastName VARCHAR(100), IN Gender VARCHAR(10), IN MaritalStatus VARCHAR(20),
+  IN BirthDate DATETIME, IN AnniDate DATETIME, IN Designation VARCHAR(100), IN DepartmentID INT, IN JoinDate DATETIME,
+  IN ConfirmationDate DATETIME, IN LeaveDate DATETIME, IN EmergencyContactName VARCHAR(100),
+  IN EmergencyContactNo VARCHAR(20), IN PersonalEmailID VARCHAR(100), IN PassportNo VARCHAR(20),
+  IN PassportExpDate DATETIME, IN AadhaarNo VARCHAR(20), IN PANNo VARCHAR(20), IN IsActive INT,
+  IN HighestEdu VARCHAR(100), IN YearOfPassing INT, IN MSCertName VARCHAR(100), IN MSCertID VARCHAR(50),
+  IN MSCertYearOfPassing INT, IN SoftwareSkills TEXT, IN OtherSkills TEXT, IN PrevCompName VARCHAR(200),
+  IN PrevLocation VARCHAR(100), IN PrevDesignation VARCHAR(100), IN PrevReportingMgr VARCHAR(100),
+  IN PrevMonthsWorked INT, IN ReasonForLeaving VARCHAR(500), IN BankName VARCHAR(100), IN BankAccNo VARCHAR(50),
+  IN IFSCCode VARCHAR(20), IN BankBranch VARCHAR(100), IN BankCity VARCHAR(100), IN EduDocRecd INT, IN MSCertRecd INT,
+  IN CommAddrRecd INT, IN PermAddrRecd INT, IN AadhaarRecd INT, IN PanCardRecd INT, IN PassportRecd INT,
+  IN IsApprovalUser INT, IN IsProjectManager INT, IN IsHR INT, IN CommContactName VARCHAR(100), IN AddressID INT,
+  IN Address VARCHAR(500), IN City VARCHAR(100), IN PIN VARCHAR(10), IN StateID INT, IN LandlineNo VARCHAR(20),
+  IN MobileNo1 VARCHAR(20), IN MobileNo2 VARCHAR(20), IN PermanentContactName VARCHAR(100), IN PAddressID INT,
+  IN PAddress VARCHAR(500), IN PCity VARCHAR(100), IN PPIN VARCHAR(10), IN PStateID INT, IN PLandlineNo VARCHAR(20),
+  IN PMobileNo1 VARCHAR(20), IN PMobileNo2 VARCHAR(20), IN MachineId VARCHAR(50), IN NAVEmpDimCode VARCHAR(50),
+  IN NAVVendorNo VARCHAR(50))
+proc: BEGIN
+  DECLARE vExists INT DEFAULT (SELECT COUNT(*) FROM Employee e WHERE e.EmployeeID = EmployeeID);
+  IF IFNULL(EmployeeID, '') = '' THEN
+    SELECT EmployeeID; SELECT 1 AS Status, 'Employee ID is required.' AS ErrMsg; LEAVE proc;
+  END IF;
+  IF UPPER(LEFT(IFNULL(RecMode, ''), 1)) IN ('I', 'A') THEN
+    IF vExists > 0 THEN
+      SELECT EmployeeID; SELECT 2 AS Status, CONCAT('Employee ', EmployeeID, ' already exists.') AS ErrMsg; LEAVE proc;
+    END IF;
+    INSERT INTO Employee (EmployeeID) VALUES (EmployeeID);
+  ELSEIF vExists = 0 THEN
+    SELECT EmployeeID; SELECT 3 AS Status, CONCAT('Employee ', EmployeeID, ' not found.') AS ErrMsg; LEAVE proc;
+  ELSE
+    SELECT IFNULL(NULLIF(AddressID, 0), e.AddressID), IFNULL(NULLIF(PAddressID, 0), e.PAddressID) INTO AddressID, PAddressID
+    FROM Employee e WHERE e.EmployeeID = EmployeeID;
+  END IF;
+  CALL SaveAddressRow(AddressID, Address, City, PIN, StateID, NULL, NULL, LandlineNo, MobileNo1, MobileNo2);
+  CALL SaveAddressRow(PAddressID, PAddress, PCity, PPIN, PStateID, NULL, NULL, PLandlineNo, PMobileNo1, PMobileNo2);
+  UPDATE Employee e SET e.FirstName = FirstName, e.MiddleName = MiddleName, e.LastName = LastName, e.Gender = Gender,
+    e.MaritalStatus = MaritalStatus, e.BirthDate = BirthDate, e.AnniversaryDate = AnniDate, e.Designation = Designation,
+    e.DepartmentID = NULLIF(DepartmentID, 0), e.JoinDate = JoinDate, e.ConfirmationDate = ConfirmationDate,
+    e.LeaveDate = LeaveDate, e.EContactName = EmergencyContactName, e.EContactNo = EmergencyContactNo,
+    e.PersonalEmailID = PersonalEmailID, e.PassportNo = PassportNo, e.PassportExpDate = PassportExpDate,
+    e.AadhaarNo = AadhaarNo, e.PANNo = PANNo, e.IsActive = IsActive, e.HighestEducation = HighestEdu,
+    e.YearOfPassing = YearOfPassing, e.MSCertName = MSCertName, e.MSCertID = MSCertID,
+    e.MSCertYearOfPassing = MSCertYearOfPassing, e.SoftwareSkills = SoftwareSkills, e.OtherSkills = OtherSkills,
+    e.PrevCompName = PrevCompName, e.PrevLocation = PrevLocation, e.PrevDesignation = PrevDesignation,
+    e.PrevReportingMgr = PrevReportingMgr, e.PrevMonthsWorked = PrevMonthsWorked, e.ResonForLeaving = ReasonForLeaving,
+    e.BankName = BankName, e.BankAccNo = BankAccNo, e.IFSCCode = IFSCCode, e.BankBranch = BankBranch,
+    e.BankCity = BankCity, e.EduDocRecd = EduDocRecd, e.MSCertDocRecd = MSCertRecd, e.CommAddDocRecd = CommAddrRecd,
+    e.PermAddDocRecd = PermAddrRecd, e.AadhaarDocRecd = AadhaarRecd, e.PanCardRecd = PanCardRecd,
+    e.PassportRecd = PassportRecd, e.IsApprovalUser = IsApprovalUser, e.IsProjectManager = IsProjectManager,
+    e.IsHR = IsHR, e.CContactName = CommContactName, e.AddressID = AddressID, e.PContactName = PermanentContactName,
+    e.PAddressID = PAddressID, e.MachineId = MachineId, e.NAVEmpDimCode = NAVEmpDimCode, e.NAVVendorNo = NAVVendorNo
+  WHERE e.EmployeeID = EmployeeID;
+  SELECT EmployeeID, AddressID, PAddressID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteEmployee(IN EmployeeID VARCHAR(50))
+proc: BEGIN
+  IF EXISTS (SELECT 1 FROM Users u WHERE u.EmployeeID = EmployeeID) THEN
+    SELECT 1 AS Status, 'A user is linked to the employee.' AS ErrMsg; LEAVE proc;
+  END IF;
+  DELETE a FROM Address a JOIN Employee e ON a.AddressID IN (e.AddressID, e.PAddressID) WHERE e.EmployeeID = EmployeeID;
+  DELETE e FROM Employee e WHERE e.EmployeeID = EmployeeID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Employee not found.') AS ErrMsg;
+END //
+
+-- Active employees no user is linked to, and the given one (so that an edit form shows its current link)
+CREATE PROCEDURE GetUnMappedEmployees(IN EmployeeID VARCHAR(50))
+BEGIN
+  SELECT e.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName FROM Employee e
+  WHERE e.IsActive = 1 AND (e.EmployeeID = EmployeeID OR NOT EXISTS (SELECT 1 FROM Users u WHERE u.EmployeeID = e.EmployeeID))
+  ORDER BY e.EmployeeID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveEmpPhoto(IN RecMode VARCHAR(20), IN EmployeeID VARCHAR(50), IN File LONGBLOB,
+  IN FileContentType VARCHAR(50), IN FileName VARCHAR(255))
+proc: BEGIN
+  IF NOT EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeID = EmployeeID) THEN
+    SELECT EmployeeID; SELECT 1 AS Status, 'Employee not found.' AS ErrMsg; LEAVE proc;
+  END IF;
+  UPDATE Employee e SET e.Photo = File, e.PhotoContentType = FileContentType, e.PhotoFileName = FileName
+  WHERE e.EmployeeID = EmployeeID;
+  SELECT EmployeeID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetEmpPhoto(IN EmployeeID VARCHAR(50))
+BEGIN
+  SELECT e.EmployeeID, e.Photo, e.PhotoContentType, e.PhotoFileName FROM Employee e WHERE e.EmployeeID = EmployeeID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Active employees who may be assigned a ticket
+CREATE PROCEDURE GetEmployeesForTicketAssignment(IN EmployeeID VARCHAR(50), IN TicketID BIGINT)
+BEGIN
+  SELECT l.EmployeeID, l.EmpName, l.UserID, l.Designation, l.DepartmentName FROM EmployeeList l
+  WHERE l.IsActive = 1 AND (IFNULL(EmployeeID, '') = '' OR l.EmployeeID = EmployeeID) ORDER BY l.EmpName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Active employees who approve requests and have a user, for the approval configuration
+CREATE PROCEDURE GetEmployeesForExpApprovalConfig(IN EmpUserID VARCHAR(50))
+BEGIN
+  SELECT l.EmployeeID, l.EmpName, l.UserID FROM EmployeeList l
+  WHERE l.IsActive = 1 AND l.IsApprovalUser = 1 AND l.UserID IS NOT NULL
+    AND (IFNULL(EmpUserID, '') = '' OR l.UserID <> EmpUserID) ORDER BY l.EmpName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetAppSettings(IN LoggedInUserID VARCHAR(50))
+BEGIN
+  SELECT s.*, st.StateName FROM AppSettings s LEFT JOIN States st ON st.StateID = s.StateID WHERE s.SettingsID = 1;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveConfigSettings(IN MailAuthUser VARCHAR(100), IN MailAuthPass VARCHAR(100), IN MailServer VARCHAR(100),
+  IN MailPort VARCHAR(10), IN IsEnableSSL TINYINT(1), IN UserID VARCHAR(50), IN CompanyName VARCHAR(200),
+  IN Address VARCHAR(500), IN City VARCHAR(100), IN Pin VARCHAR(10), IN StateID INT, IN LandlineNo VARCHAR(20),
+  IN MobileNo1 VARCHAR(20), IN MobileNo2 VARCHAR(20), IN SupportEmailID VARCHAR(100), IN Website VARCHAR(100))
+BEGIN
+  UPDATE AppSettings s SET s.MailAuthUser = MailAuthUser, s.MailAuthPass = MailAuthPass, s.MailServer = MailServer,
+    s.MailPort = MailPort, s.MailEnableSSL = IsEnableSSL, s.CompanyName = CompanyName, s.Address = Address,
+    s.City = City, s.Pin = Pin, s.StateID = NULLIF(StateID, 0), s.LandlineNo = LandlineNo, s.Mobile1 = MobileNo1,
+    s.Mobile2 = MobileNo2, s.SupportEmail = SupportEmailID, s.Website = Website, s.ModifiedBy = UserID, s.ModifiedOn = NOW()
+  WHERE s.SettingsID = 1;
+  SELECT 1 AS SettingsID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveAppSettings(IN AllowTicReopenAfterDays INT, IN MinTSChars INT, IN PermanentClosedAfterDays INT,
+  IN WorkingHoursPerDay INT, IN BREPAlertBeforeDays INT, IN AMCAlertBeforeDays INT, IN UserID VARCHAR(50),
+  IN Allow20TicketIDs TEXT, IN CLPerMonth DECIMAL(5,2), IN SLPerMonth DECIMAL(5,2), IN MinHoursForHalfCompOff INT,
+  IN MinHoursForFullCompOff INT)
+BEGIN
+  UPDATE AppSettings s SET s.AllowTicketReopenAfterDays = AllowTicReopenAfterDays, s.MinTSCommentsChars = MinTSChars,
+    s.PermamentClosedTicketAfterDays = PermanentClosedAfterDays, s.WorkingHoursPerDay = WorkingHoursPerDay,
+    s.BREPDays = BREPAlertBeforeDays, s.AMCDays = AMCAlertBeforeDays, s.Allow20TicketIDs = Allow20TicketIDs,
+    s.CLPerMonth = CLPerMonth, s.SLPerMonth = SLPerMonth, s.MinHoursForHalfCompOff = MinHoursForHalfCompOff,
+    s.MinHoursForFullCompOff = MinHoursForFullCompOff, s.ModifiedBy = UserID, s.ModifiedOn = NOW()
+  WHERE s.SettingsID = 1;
+  SELECT 1 AS SettingsID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SavePeriodLockSettings(IN UserID VARCHAR(50), IN AllowTimesheetForDays INT, IN AllowODForDays INT,
+  IN AllowLeaveRequestForDays INT, IN PeriodLockDate DATETIME)
+BEGIN
+  UPDATE AppSettings s SET s.AllowTimesheetForDays = AllowTimesheetForDays, s.AllowODForDays = AllowODForDays,
+    s.AllowLeaveRequestForDays = AllowLeaveRequestForDays,
+    s.PeriodLockDate = IF(PeriodLockDate < '1900-01-01', NULL, PeriodLockDate), s.ModifiedBy = UserID, s.ModifiedOn = NOW()
+  WHERE s.SettingsID = 1;
+  SELECT 1 AS SettingsID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetGrades(IN GradeID INT)
+BEGIN
+  SELECT g.GradeID, g.Grade, g.Description, g.ImplementationIncPerc, g.SupportIncPerc FROM Grade g
+  WHERE IFNULL(GradeID, 0) = 0 OR g.GradeID = GradeID ORDER BY g.Grade;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveGrade(IN RecMode VARCHAR(20), IN GradeID INT, IN Grade VARCHAR(50), IN Description VARCHAR(255),
+  IN ImpIncPerc DECIMAL(9,4), IN SupIncPerc DECIMAL(9,4))
+proc: BEGIN
+  IF EXISTS (SELECT 1 FROM Grade g WHERE g.Grade = Grade AND g.GradeID <> IFNULL(GradeID, 0)) THEN
+    SELECT GradeID; SELECT 2 AS Status, CONCAT('Grade ', Grade, ' already exists.') AS ErrMsg; LEAVE proc;
+  END IF;
+  IF IFNULL(GradeID, 0) = 0 THEN
+    INSERT INTO Grade (Grade, Description, ImplementationIncPerc, SupportIncPerc) VALUES (Grade, Description, ImpIncPerc, SupIncPerc);
+    SET GradeID = LAST_INSERT_ID();
+  ELSE
+    UPDATE Grade g SET g.Grade = Grade, g.Description = Description, g.ImplementationIncPerc = ImpIncPerc,
+      g.SupportIncPerc = SupIncPerc WHERE g.GradeID = GradeID;
+  END IF;
+  SELECT GradeID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteGrade(IN GradeID INT)
+proc: BEGIN
+  IF EXISTS (SELECT 1 FROM EmployeeGrading eg WHERE eg.GradeID = GradeID) THEN
+    SELECT 1 AS Status, 'The grade is given to employees.' AS ErrMsg; LEAVE proc;
+  END IF;
+  DELETE g FROM Grade g WHERE g.GradeID = GradeID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Grade not found.') AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetEmpGrading(IN EmployeeID VARCHAR(50))
+BEGIN
+  SELECT eg.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, eg.GradeID, g.Grade, eg.StartDate, eg.EndDate
+  FROM EmployeeGrading eg JOIN Grade g ON g.GradeID = eg.GradeID JOIN Employee e ON e.EmployeeID = eg.EmployeeID
+  WHERE IFNULL(EmployeeID, '') = '' OR eg.EmployeeID = EmployeeID ORDER BY eg.EmployeeID, eg.StartDate;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Count is text: the caller joins the counts of a list into it.
+CREATE PROCEDURE SaveEmpGrading(IN RecMode VARCHAR(20), IN EmployeeID VARCHAR(50), IN GradeID INT, IN StartDate DATETIME,
+  IN EndDate DATETIME, IN ModifiedBy VARCHAR(50), IN OldStartDate DATETIME)
+proc: BEGIN
+  SET EndDate = IF(EndDate < '1900-01-01', NULL, EndDate);
+  IF NOT EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeID = EmployeeID)
+     OR NOT EXISTS (SELECT 1 FROM Grade g WHERE g.GradeID = GradeID) THEN
+    SELECT CAST('0' AS CHAR(1000)) AS Count; SELECT 1 AS Status, 'Unknown employee or grade.' AS ErrMsg; LEAVE proc;
+  END IF;
+  DELETE eg FROM EmployeeGrading eg WHERE eg.EmployeeID = EmployeeID AND eg.StartDate = DATE(IFNULL(OldStartDate, StartDate));
+  INSERT INTO EmployeeGrading (EmployeeID, StartDate, GradeID, EndDate, ModifiedBy, ModifiedOn)
+  VALUES (EmployeeID, StartDate, GradeID, EndDate, ModifiedBy, NOW());
+  SELECT CAST('1' AS CHAR(1000)) AS Count;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteEmpGrading(IN EmployeeID VARCHAR(50), IN StartDate DATETIME, IN LoggedInUserID VARCHAR(50))
+BEGIN
+  DELETE eg FROM EmployeeGrading eg WHERE eg.EmployeeID = EmployeeID AND eg.StartDate = DATE(StartDate);
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Grading not found.') AS ErrMsg;
+END //
+
+DELIMITER ;
