@@ -379,3 +379,110 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- Customers and their contacts
+DELIMITER //
+
+CREATE PROCEDURE GetCustomers(IN CustomerID VARCHAR(50))
+BEGIN
+  SELECT c.CustomerID, c.CompanyName, c.GSTNumber, c.PANNumber, c.IsActive, c.SendTicketAgeingEmail, c.AddressID,
+         a.Address, a.City, a.PIN, a.StateID, s.StateName, a.CountryName, a.Region, a.LandlineNo, a.MobileNo1, a.MobileNo2
+  FROM Customer c LEFT JOIN Address a ON a.AddressID = c.AddressID LEFT JOIN States s ON s.StateID = a.StateID
+  WHERE IFNULL(CustomerID, '') = '' OR c.CustomerID = CustomerID ORDER BY c.CompanyName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveCustomer(IN RecMode VARCHAR(20), IN CustomerID VARCHAR(50), IN CompanyName VARCHAR(200),
+  IN GSTNumber VARCHAR(20), IN PANNumber VARCHAR(20), IN AddressID INT, IN Address VARCHAR(500), IN City VARCHAR(100),
+  IN Pin VARCHAR(10), IN StateID INT, IN LandlineNo VARCHAR(20), IN MobileNo1 VARCHAR(20), IN MobileNo2 VARCHAR(20),
+  IN IsActive INT, IN CountryName VARCHAR(100), IN Region VARCHAR(100), IN SendTicketAgeingEmail INT)
+proc: BEGIN
+  DECLARE vExists INT DEFAULT (SELECT COUNT(*) FROM Customer c WHERE c.CustomerID = CustomerID);
+  IF IFNULL(CustomerID, '') = '' THEN
+    SELECT CustomerID; SELECT 1 AS Status, 'Customer ID is required.' AS ErrMsg; LEAVE proc;
+  END IF;
+  IF UPPER(LEFT(IFNULL(RecMode, ''), 1)) IN ('I', 'A') THEN
+    IF vExists > 0 THEN
+      SELECT CustomerID; SELECT 2 AS Status, CONCAT('Customer ', CustomerID, ' already exists.') AS ErrMsg; LEAVE proc;
+    END IF;
+    INSERT INTO Customer (CustomerID) VALUES (CustomerID);
+  ELSEIF vExists = 0 THEN
+    SELECT CustomerID; SELECT 3 AS Status, CONCAT('Customer ', CustomerID, ' not found.') AS ErrMsg; LEAVE proc;
+  ELSE
+    SELECT IFNULL(NULLIF(AddressID, 0), c.AddressID) INTO AddressID FROM Customer c WHERE c.CustomerID = CustomerID;
+  END IF;
+  CALL SaveAddressRow(AddressID, Address, City, Pin, StateID, CountryName, Region, LandlineNo, MobileNo1, MobileNo2);
+  UPDATE Customer c SET c.CompanyName = CompanyName, c.GSTNumber = GSTNumber, c.PANNumber = PANNumber,
+    c.AddressID = AddressID, c.IsActive = IsActive, c.SendTicketAgeingEmail = SendTicketAgeingEmail
+  WHERE c.CustomerID = CustomerID;
+  SELECT CustomerID, AddressID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteCustomer(IN CustomerID VARCHAR(50))
+proc: BEGIN
+  IF EXISTS (SELECT 1 FROM Project p WHERE p.CustomerID = CustomerID) THEN
+    SELECT 1 AS Status, 'The customer has projects.' AS ErrMsg; LEAVE proc;
+  END IF;
+  DELETE a FROM Address a JOIN Customer c ON c.AddressID = a.AddressID WHERE c.CustomerID = CustomerID;
+  DELETE cc FROM CustomerContact cc WHERE cc.CustomerID = CustomerID;
+  DELETE c FROM Customer c WHERE c.CustomerID = CustomerID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Customer not found.') AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetCustomerList(IN CustID VARCHAR(50))
+BEGIN
+  SELECT c.CustomerID, c.CompanyName FROM Customer c
+  WHERE IFNULL(CustID, '') = '' OR c.CustomerID = CustID ORDER BY c.CompanyName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetCustomerContacts(IN CustomerID VARCHAR(50))
+BEGIN
+  SELECT cc.CustomerContactID, cc.CustomerID, c.CompanyName, cc.FirstName, cc.MiddleName, cc.LastName, cc.Gender,
+         CONCAT_WS(' ', cc.FirstName, cc.LastName) AS ContactName, u.UserID
+  FROM CustomerContact cc JOIN Customer c ON c.CustomerID = cc.CustomerID
+  LEFT JOIN Users u ON u.CustomerContactID = cc.CustomerContactID
+  WHERE IFNULL(CustomerID, '') = '' OR cc.CustomerID = CustomerID ORDER BY cc.FirstName, cc.LastName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetUnMappedCustomerContacts(IN CustomerID VARCHAR(50))
+BEGIN
+  SELECT cc.CustomerContactID, cc.CustomerID, c.CompanyName, CONCAT_WS(' ', cc.FirstName, cc.LastName) AS ContactName
+  FROM CustomerContact cc JOIN Customer c ON c.CustomerID = cc.CustomerID
+  WHERE (IFNULL(CustomerID, '') = '' OR cc.CustomerID = CustomerID)
+    AND NOT EXISTS (SELECT 1 FROM Users u WHERE u.CustomerContactID = cc.CustomerContactID)
+  ORDER BY c.CompanyName, ContactName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveCustomerContact(IN RecMode VARCHAR(20), IN CustomerID VARCHAR(50), IN CustomerContactID INT,
+  IN FirstName VARCHAR(100), IN MiddleName VARCHAR(100), IN LastName VARCHAR(100), IN Gender VARCHAR(10))
+proc: BEGIN
+  IF NOT EXISTS (SELECT 1 FROM Customer c WHERE c.CustomerID = CustomerID) THEN
+    SELECT CustomerContactID; SELECT 1 AS Status, 'Customer not found.' AS ErrMsg; LEAVE proc;
+  END IF;
+  IF IFNULL(CustomerContactID, 0) = 0 THEN
+    INSERT INTO CustomerContact (CustomerID, FirstName, MiddleName, LastName, Gender)
+    VALUES (CustomerID, FirstName, MiddleName, LastName, Gender);
+    SET CustomerContactID = LAST_INSERT_ID();
+  ELSE
+    UPDATE CustomerContact cc SET cc.CustomerID = CustomerID, cc.FirstName = FirstName, cc.MiddleName = MiddleName,
+      cc.LastName = LastName, cc.Gender = Gender
+    WHERE cc.CustomerContactID = CustomerContactID;
+  END IF;
+  SELECT CustomerContactID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteCustomerContact(IN CustomerContactID INT)
+proc: BEGIN
+  IF EXISTS (SELECT 1 FROM Users u WHERE u.CustomerContactID = CustomerContactID) THEN
+    SELECT 1 AS Status, 'A user is linked to the contact.' AS ErrMsg; LEAVE proc;
+  END IF;
+  DELETE cc FROM CustomerContact cc WHERE cc.CustomerContactID = CustomerContactID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Contact not found.') AS ErrMsg;
+END //
+
+DELIMITER ;

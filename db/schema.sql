@@ -43,7 +43,7 @@ CREATE TABLE Address (
 
 CREATE TABLE Customer (
   CustomerID VARCHAR(50) PRIMARY KEY, CompanyName VARCHAR(200), GSTNumber VARCHAR(20), PANNumber VARCHAR(20),
-  AddressID INT, IsActive TINYINT(1) NOT NULL DEFAULT 1, SendTicketAgeingEmail TINYINT(1) NOT NULL DEFAULT 0);
+  AddressID INT, IsActive INT NOT NULL DEFAULT 1, SendTicketAgeingEmail INT NOT NULL DEFAULT 0);
 
 CREATE TABLE CustomerContact (
   CustomerContactID INT AUTO_INCREMENT PRIMARY KEY, CustomerID VARCHAR(50) NOT NULL, FirstName VARCHAR(100),
@@ -69,7 +69,7 @@ CREATE TABLE Employee (
 -- Passwords are kept as SHA-256 hashes. The administrator seeded here logs in as admin / admin.
 CREATE TABLE Users (
   UserID VARCHAR(50) PRIMARY KEY, UserPwd CHAR(64) NOT NULL, RoleID INT NOT NULL, EmployeeID VARCHAR(50),
-  CustomerContactID INT, IsActive TINYINT(1) NOT NULL DEFAULT 1, LastLoginDt DATETIME, ResetPwdUID VARCHAR(64),
+  CustomerContactID INT, IsActive INT NOT NULL DEFAULT 1, LastLoginDt DATETIME, ResetPwdUID VARCHAR(64),
   ResetPwdUIDDate DATETIME, ModifiedBy VARCHAR(50), ModifiedOn DATETIME,
   FOREIGN KEY (RoleID) REFERENCES Roles (RoleID));
 INSERT INTO Users (UserID, UserPwd, RoleID) VALUES ('admin', SHA2('admin', 256), 1);
@@ -79,7 +79,7 @@ CREATE TABLE AppSettings (
   SettingsID INT PRIMARY KEY, AllowTicketReopenAfterDays INT NOT NULL DEFAULT 0, MinTSCommentsChars INT NOT NULL DEFAULT 0,
   PermamentClosedTicketAfterDays INT NOT NULL DEFAULT 0, WorkingHoursPerDay INT NOT NULL DEFAULT 8,
   BREPDays INT NOT NULL DEFAULT 0, AMCDays INT NOT NULL DEFAULT 0, MailAuthUser VARCHAR(100), MailAuthPass VARCHAR(100),
-  MailServer VARCHAR(100), MailPort VARCHAR(10), MailEnableSSL TINYINT(1) NOT NULL DEFAULT 0, CompanyName VARCHAR(200),
+  MailServer VARCHAR(100), MailPort VARCHAR(10), MailEnableSSL INT NOT NULL DEFAULT 0, CompanyName VARCHAR(200),
   Address VARCHAR(500), City VARCHAR(100), Pin VARCHAR(10), StateID INT, LandlineNo VARCHAR(20), Mobile1 VARCHAR(20),
   Mobile2 VARCHAR(20), SupportEmail VARCHAR(100), Website VARCHAR(100), Allow20TicketIDs TEXT,
   CLPerMonth DECIMAL(5,2) NOT NULL DEFAULT 0, SLPerMonth DECIMAL(5,2) NOT NULL DEFAULT 0,
@@ -95,3 +95,17 @@ CREATE TABLE Grade (
 CREATE TABLE EmployeeGrading (
   EmployeeID VARCHAR(50) NOT NULL, StartDate DATE NOT NULL, GradeID INT NOT NULL, EndDate DATE,
   ModifiedBy VARCHAR(50), ModifiedOn DATETIME, PRIMARY KEY (EmployeeID, StartDate));
+
+-- Customers' projects, and the employees on each project's team with their billing ratios
+CREATE TABLE Project (
+  ProjectID VARCHAR(50) PRIMARY KEY, ProductID INT, ProjectName VARCHAR(200), Description VARCHAR(1000),
+  CustomerID VARCHAR(50), ContactPerson VARCHAR(100), StartDate DATE, EndDate DATE, BillingType VARCHAR(20),
+  IsActive INT NOT NULL DEFAULT 1, ProjectEmailsTO VARCHAR(1000), ProjectEmailsCC VARCHAR(1000),
+  IsDefault INT NOT NULL DEFAULT 0, EstimatedManDays DECIMAL(10,2), ProjectValue DECIMAL(18,2), TDSPerc DECIMAL(5,2),
+  AddManDays DECIMAL(10,2), AddProjectValue DECIMAL(18,2), SendEmailToReportedBy INT NOT NULL DEFAULT 0,
+  TravelType INT NOT NULL DEFAULT 0, NAVProjectDimCode VARCHAR(20));
+
+CREATE TABLE BillingHourRatio (
+  ProjectID VARCHAR(50) NOT NULL, EmployeeID VARCHAR(50) NOT NULL, StartDate DATE NOT NULL,
+  OnSiteRatio DECIMAL(9,2) NOT NULL DEFAULT 0, OffSiteRatio DECIMAL(9,2) NOT NULL DEFAULT 0,
+  PRIMARY KEY (ProjectID, EmployeeID, StartDate));
