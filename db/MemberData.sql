@@ -486,3 +486,157 @@ proc: BEGIN
 END //
 
 DELIMITER ;
+
+-- AMC contracts and lines, BREP, and the lists for generated timesheets.
+-- A date before 1900 is the 0001-01-01 of a date the client left out: not given.
+DELIMITER //
+
+CREATE VIEW AMCList AS
+  SELECT a.CustAMCID, a.CustomerID, c.CompanyName AS CustomerName, a.ProjectID, p.ProjectName, a.AMCStartDate,
+         a.AMCEndDate, IFNULL(l.PurchaseDays, 0) AS PurchaseDays, CAST(IFNULL(l.PurchaseHours, 0) AS SIGNED) AS PurchaseHours,
+         IFNULL(l.AMCPerDayRate, 0) AS AMCPerDayRate, IFNULL(l.AMCAmount, 0) AS AMCAmount, a.ConsumedHours,
+         IFNULL(l.PurchaseHours, 0) + a.CarryFwdHours - a.ConsumedHours AS BalanceHours, a.CarryFwdAMCHoursFlag,
+         a.CarryFwdHours, a.WorkingHoursPerDay, a.IsActive, a.AMCType, a.CreatedBy, a.CreatedDateTime, a.ModifiedBy,
+         a.ModifiedDateTime
+  FROM CustomerAMC a JOIN Customer c ON c.CustomerID = a.CustomerID LEFT JOIN Project p ON p.ProjectID = a.ProjectID
+  LEFT JOIN (SELECT x.CustAMCID, SUM(x.PurDays) AS PurchaseDays, SUM(x.PurHours) AS PurchaseHours,
+                    MAX(x.PerDayRate) AS AMCPerDayRate, SUM(x.Amount) AS AMCAmount
+             FROM CustomerAMCLines x GROUP BY x.CustAMCID) l ON l.CustAMCID = a.CustAMCID //
+
+CREATE PROCEDURE GetCustomersAMCDetails(IN CustomerAMCID INT, IN CustomerID VARCHAR(50), IN LoggedInUserID VARCHAR(50))
+BEGIN
+  SELECT * FROM AMCList l WHERE (IFNULL(CustomerAMCID, 0) = 0 OR l.CustAMCID = CustomerAMCID)
+    AND (IFNULL(CustomerID, '') = '' OR l.CustomerID = CustomerID) ORDER BY l.CustomerName, l.AMCStartDate, l.CustAMCID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveCustomerAMC(IN RecMode VARCHAR(20), IN CustAMCID INT, IN CustomerID VARCHAR(50), IN ProjectID VARCHAR(50),
+  IN StartDate DATETIME, IN EndDate DATETIME, IN WorkingHoursPerDay INT, IN LoggedInUser VARCHAR(50), IN IsActive INT,
+  IN CustAMCType INT)
+proc: BEGIN
+  IF NOT EXISTS (SELECT 1 FROM Project p WHERE p.ProjectID = ProjectID AND p.CustomerID = CustomerID) THEN
+    SELECT CustAMCID; SELECT 1 AS Status, 'The project is not one of the customer''s.' AS ErrMsg; LEAVE proc;
+  END IF;
+  SET StartDate = IF(StartDate < '1900-01-01', NULL, StartDate), EndDate = IF(EndDate < '1900-01-01', NULL, EndDate);
+  IF IFNULL(CustAMCID, 0) = 0 THEN
+    INSERT INTO CustomerAMC (CustomerID, CreatedBy, CreatedDateTime) VALUES (CustomerID, LoggedInUser, NOW());
+    SET CustAMCID = LAST_INSERT_ID();
+  ELSEIF NOT EXISTS (SELECT 1 FROM CustomerAMC a WHERE a.CustAMCID = CustAMCID) THEN
+    SELECT CustAMCID; SELECT 3 AS Status, 'AMC not found.' AS ErrMsg; LEAVE proc;
+  END IF;
+  UPDATE CustomerAMC a SET a.CustomerID = CustomerID, a.ProjectID = ProjectID,
+    a.AMCStartDate = IFNULL(StartDate, a.AMCStartDate), a.AMCEndDate = IFNULL(EndDate, a.AMCEndDate),
+    a.WorkingHoursPerDay = WorkingHoursPerDay, a.IsActive = IsActive, a.AMCType = CustAMCType,
+    a.ModifiedBy = LoggedInUser, a.ModifiedDateTime = NOW()
+  WHERE a.CustAMCID = CustAMCID;
+  SELECT CustAMCID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteCustomerAMC(IN CustomerAMCID INT)
+BEGIN
+  DELETE l FROM CustomerAMCLines l WHERE l.CustAMCID = CustomerAMCID;
+  DELETE a FROM CustomerAMC a WHERE a.CustAMCID = CustomerAMCID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'AMC not found.') AS ErrMsg;
+END //
+
+-- Makes the contract the active one of its project
+CREATE PROCEDURE ActivateCustomerAMC(IN CustomerAMCID INT)
+proc: BEGIN
+  DECLARE vProjectID VARCHAR(50) DEFAULT (SELECT a.ProjectID FROM CustomerAMC a WHERE a.CustAMCID = CustomerAMCID);
+  IF NOT EXISTS (SELECT 1 FROM CustomerAMC a WHERE a.CustAMCID = CustomerAMCID) THEN
+    SELECT 1 AS Status, 'AMC not found.' AS ErrMsg; LEAVE proc;
+  END IF;
+  UPDATE CustomerAMC a SET a.IsActive = (a.CustAMCID = CustomerAMCID), a.ModifiedDateTime = NOW()
+  WHERE a.CustAMCID = CustomerAMCID OR a.ProjectID = vProjectID;
+  SELECT 0 AS Status, 'Activated.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetCustomersAMCLines(IN CustomerAMCID INT)
+BEGIN
+  SELECT l.CustAMCID, l.AMCLineDate, l.PurDays, l.PurHours, l.PerDayRate, l.Amount, l.InvoiceNo, l.InvoiceDate,
+         l.PaidDate, l.AMCLineRemarks, l.ModifiedBy, l.ModifiedDateTime
+  FROM CustomerAMCLines l WHERE l.CustAMCID = CustomerAMCID ORDER BY l.AMCLineDate;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- One line of hours bought, keyed by its date. Count is text: the caller joins the counts of a list into it.
+CREATE PROCEDURE SaveAMCLine(IN RecMode VARCHAR(20), IN CustAMCID INT, IN AMCLineDate DATETIME, IN PurDays DECIMAL(18,2),
+  IN PurHours DECIMAL(18,2), IN PerDayRate DECIMAL(18,2), IN Amount DECIMAL(18,2), IN InvoiceNo VARCHAR(50),
+  IN InvoiceDate DATETIME, IN PaidDate DATETIME, IN AMCLineRemarks VARCHAR(500), IN ModifiedBy VARCHAR(50))
+proc: BEGIN
+  IF NOT EXISTS (SELECT 1 FROM CustomerAMC a WHERE a.CustAMCID = CustAMCID) OR AMCLineDate < '1900-01-01' THEN
+    SELECT CAST('0' AS CHAR(1000)) AS Count; SELECT 1 AS Status, 'An AMC and a line date are required.' AS ErrMsg; LEAVE proc;
+  END IF;
+  INSERT INTO CustomerAMCLines (CustAMCID, AMCLineDate, PurDays, PurHours, PerDayRate, Amount, InvoiceNo, InvoiceDate,
+    PaidDate, AMCLineRemarks, ModifiedBy, ModifiedDateTime)
+  VALUES (CustAMCID, AMCLineDate, PurDays, PurHours, PerDayRate, Amount, InvoiceNo, InvoiceDate, PaidDate, AMCLineRemarks,
+    ModifiedBy, NOW())
+  ON DUPLICATE KEY UPDATE PurDays = VALUES(PurDays), PurHours = VALUES(PurHours), PerDayRate = VALUES(PerDayRate),
+    Amount = VALUES(Amount), InvoiceNo = VALUES(InvoiceNo), InvoiceDate = VALUES(InvoiceDate), PaidDate = VALUES(PaidDate),
+    AMCLineRemarks = VALUES(AMCLineRemarks), ModifiedBy = VALUES(ModifiedBy), ModifiedDateTime = NOW();
+  SELECT CAST('1' AS CHAR(1000)) AS Count;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteCustomerAMCLine(IN CustomerAMCID INT, IN AMCLineDate DATETIME, IN LoggedInUserID VARCHAR(50))
+BEGIN
+  DELETE l FROM CustomerAMCLines l WHERE l.CustAMCID = CustomerAMCID AND l.AMCLineDate = DATE(AMCLineDate);
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Line not found.') AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetCustomersBREPDetails(IN CustomerBREPID INT, IN CustomerID VARCHAR(50))
+BEGIN
+  SELECT b.CustBREPID, b.CustomerID, c.CompanyName AS CustomerName, b.ProductID, p.ProductName, b.BREPDate, b.BREPDueDate,
+         b.BREPPaidDate, b.BREPAmount, b.CreatedBy, b.CreatedDateTime, b.ModifiedBy, b.ModifiedDateTime
+  FROM CustomerBREP b JOIN Customer c ON c.CustomerID = b.CustomerID LEFT JOIN Product p ON p.ProductID = b.ProductID
+  WHERE (IFNULL(CustomerBREPID, 0) = 0 OR b.CustBREPID = CustomerBREPID)
+    AND (IFNULL(CustomerID, '') = '' OR b.CustomerID = CustomerID) ORDER BY b.BREPDate, b.CustBREPID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE SaveCustomerBREP(IN RecMode VARCHAR(20), IN CustomerBREPID INT, IN CustomerID VARCHAR(50), IN ProductID INT,
+  IN BREPDate DATETIME, IN BREPDueDate DATETIME, IN BREPPaidDate DATETIME, IN BREPAmount DECIMAL(18,2),
+  IN LoggedInUser VARCHAR(50))
+proc: BEGIN
+  IF NOT EXISTS (SELECT 1 FROM Customer c WHERE c.CustomerID = CustomerID) THEN
+    SELECT CustomerBREPID AS CustBREPID; SELECT 1 AS Status, 'Customer not found.' AS ErrMsg; LEAVE proc;
+  END IF;
+  SET BREPDate = IF(BREPDate < '1900-01-01', NULL, BREPDate), BREPDueDate = IF(BREPDueDate < '1900-01-01', NULL, BREPDueDate);
+  IF IFNULL(CustomerBREPID, 0) = 0 THEN
+    INSERT INTO CustomerBREP (CustomerID, CreatedBy, CreatedDateTime) VALUES (CustomerID, LoggedInUser, NOW());
+    SET CustomerBREPID = LAST_INSERT_ID();
+  ELSEIF NOT EXISTS (SELECT 1 FROM CustomerBREP b WHERE b.CustBREPID = CustomerBREPID) THEN
+    SELECT CustomerBREPID AS CustBREPID; SELECT 3 AS Status, 'BREP not found.' AS ErrMsg; LEAVE proc;
+  END IF;
+  UPDATE CustomerBREP b SET b.CustomerID = CustomerID, b.ProductID = NULLIF(ProductID, 0),
+    b.BREPDate = IFNULL(BREPDate, b.BREPDate), b.BREPDueDate = IFNULL(BREPDueDate, b.BREPDueDate),
+    b.BREPPaidDate = BREPPaidDate, b.BREPAmount = BREPAmount, b.ModifiedBy = LoggedInUser, b.ModifiedDateTime = NOW()
+  WHERE b.CustBREPID = CustomerBREPID;
+  SELECT CustomerBREPID AS CustBREPID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteCustomerBREP(IN CustomerBREPID INT)
+BEGIN
+  DELETE b FROM CustomerBREP b WHERE b.CustBREPID = CustomerBREPID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'BREP not found.') AS ErrMsg;
+END //
+
+-- Customers that hold an active AMC, and a customer's projects under one
+CREATE PROCEDURE GetCustomerListForGenTS(IN CustID VARCHAR(50))
+BEGIN
+  SELECT DISTINCT a.CustomerID, a.CustomerName AS CompanyName FROM AMCList a
+  WHERE a.IsActive = 1 AND (IFNULL(CustID, '') = '' OR a.CustomerID = CustID) ORDER BY a.CustomerName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetProjectListForGenTS(IN ProjID VARCHAR(50), IN CustID VARCHAR(50))
+BEGIN
+  SELECT DISTINCT a.ProjectID, a.ProjectName, a.CustomerID, a.CustAMCID FROM AMCList a
+  WHERE a.IsActive = 1 AND (IFNULL(CustID, '') = '' OR a.CustomerID = CustID)
+    AND (IFNULL(ProjID, '') = '' OR a.ProjectID = ProjID) ORDER BY a.ProjectName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+DELIMITER ;
