@@ -128,3 +128,41 @@ CREATE TABLE CustomerBREP (
   CustBREPID INT AUTO_INCREMENT PRIMARY KEY, CustomerID VARCHAR(50) NOT NULL, ProductID INT, BREPDate DATE,
   BREPDueDate DATE, BREPPaidDate DATE, BREPAmount DECIMAL(18,2) NOT NULL DEFAULT 0,
   CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+
+-- HR requests. Each kind of request has an approval process whose approvers are comma lists of user IDs.
+CREATE TABLE ApprovalConfiguration (
+  ApprovalProcessID INT PRIMARY KEY, Type VARCHAR(20) NOT NULL, FirstApprovers VARCHAR(500), SecondApprovers VARCHAR(500),
+  IsActive INT NOT NULL DEFAULT 1, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+INSERT INTO ApprovalConfiguration (ApprovalProcessID, Type) VALUES (1,'Travel'),(2,'Expense'),(3,'CompOff'),(4,'Leave');
+
+CREATE TABLE TravelRequest (
+  TravelRequestID INT AUTO_INCREMENT PRIMARY KEY, TRNo VARCHAR(20), TRDate DATETIME, TRStatus INT NOT NULL DEFAULT 1,
+  EmpUserID VARCHAR(50) NOT NULL, ProjectID VARCHAR(50), ClientContactNumber VARCHAR(50), FromDate DATE, ToDate DATE,
+  Destination VARCHAR(200), Purpose VARCHAR(1000), ProjectMgrEmpID VARCHAR(50),
+  OutOfMumbaiTravelCost DECIMAL(18,2) NOT NULL DEFAULT 0, LocalConveyanceCost DECIMAL(18,2) NOT NULL DEFAULT 0,
+  FoodCost DECIMAL(18,2) NOT NULL DEFAULT 0, HotelAccommoCost DECIMAL(18,2) NOT NULL DEFAULT 0,
+  TotalCost DECIMAL(18,2) NOT NULL DEFAULT 0, TotalAdvance DECIMAL(18,2) NOT NULL DEFAULT 0, CurrencyCode VARCHAR(10),
+  VoucherNo VARCHAR(50), VoucherDate DATE, RejectionRemarks VARCHAR(1000), ApprovedBy VARCHAR(50), ApprovedDateTime DATETIME,
+  IsActive INT NOT NULL DEFAULT 1, CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50),
+  ModifiedDateTime DATETIME);
+
+CREATE TABLE ExpenseRequest (
+  ExpenseRequestID INT AUTO_INCREMENT PRIMARY KEY, ERNo VARCHAR(20), ERDate DATE, ERStatus INT NOT NULL DEFAULT 1,
+  EmpUserID VARCHAR(50) NOT NULL, CurrencyCode VARCHAR(10), FromDate DATE, ToDate DATE,
+  TotalExpense DECIMAL(18,2) NOT NULL DEFAULT 0, NetPayable DECIMAL(18,2) NOT NULL DEFAULT 0,
+  RejectionRemarks VARCHAR(1000), ApproxPaymentDate DATE, AccountsPaymentDate DATE, DataSentToNAV INT NOT NULL DEFAULT 0,
+  ApprovedBy VARCHAR(50), ApprovedDateTime DATETIME, CreatedBy VARCHAR(50), CreatedDateTime DATETIME,
+  ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+
+CREATE TABLE ExpenseRequestLine (
+  ERDetailsID BIGINT AUTO_INCREMENT PRIMARY KEY, ExpenseRequestID INT NOT NULL, `Date` DATE, ProjectID VARCHAR(50),
+  Product VARCHAR(100), ExpenseTypeCode VARCHAR(20), ExpenseDetails VARCHAR(1000), KMorPersons INT NOT NULL DEFAULT 0,
+  RatePerKM DECIMAL(18,2) NOT NULL DEFAULT 0, Amount DECIMAL(18,2) NOT NULL DEFAULT 0,
+  EligibleAmount DECIMAL(18,2) NOT NULL DEFAULT 0, Attachment INT NOT NULL DEFAULT 0, OtherRemarks VARCHAR(1000),
+  TravelType INT NOT NULL DEFAULT 0, DataSentToNAV INT NOT NULL DEFAULT 0, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+
+-- Type A is an advance paid to the employee, any other an expense set against it.
+CREATE TABLE AdvanceExpenseTransaction (
+  AdvExpTransID INT AUTO_INCREMENT PRIMARY KEY, `Date` DATE, Type VARCHAR(10) NOT NULL, EmpUserID VARCHAR(50) NOT NULL,
+  Amount DECIMAL(18,2) NOT NULL DEFAULT 0, CurrencyCode VARCHAR(10), Description VARCHAR(500), RefNo VARCHAR(20),
+  RefDate DATE, CreatedBy VARCHAR(50), CreatedDateTime DATETIME);
