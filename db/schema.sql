@@ -166,3 +166,39 @@ CREATE TABLE AdvanceExpenseTransaction (
   AdvExpTransID INT AUTO_INCREMENT PRIMARY KEY, `Date` DATE, Type VARCHAR(10) NOT NULL, EmpUserID VARCHAR(50) NOT NULL,
   Amount DECIMAL(18,2) NOT NULL DEFAULT 0, CurrencyCode VARCHAR(10), Description VARCHAR(500), RefNo VARCHAR(20),
   RefDate DATE, CreatedBy VARCHAR(50), CreatedDateTime DATETIME);
+
+CREATE TABLE CompOffRequest (
+  CompOffRequestID INT AUTO_INCREMENT PRIMARY KEY, CONo VARCHAR(20), COReqDate DATETIME, COStatus INT NOT NULL DEFAULT 1,
+  EmpUserID VARCHAR(50) NOT NULL, ProjectMgrEmpID VARCHAR(50), CODate DATE, HoursWorked DECIMAL(5,2) NOT NULL DEFAULT 0,
+  CompOffEarned DECIMAL(4,2) NOT NULL DEFAULT 0, Remarks VARCHAR(1000), RejectionRemarks VARCHAR(1000),
+  ApprovedBy VARCHAR(50), ApprovedDateTime DATETIME, IsActive INT NOT NULL DEFAULT 1, CreatedBy VARCHAR(50),
+  CreatedDateTime DATETIME, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+
+-- Leave types, leave credited (positive days) and debited (negative days), and the log of generated credits
+CREATE TABLE LeaveType (LeaveTypeCode VARCHAR(10) PRIMARY KEY, LeaveTypeDesc VARCHAR(100) NOT NULL);
+INSERT INTO LeaveType VALUES ('CL','Casual leave'),('SL','Sick leave'),('COFF','Compensatory off'),('LOP','Loss of pay');
+
+CREATE TABLE LeaveTransaction (
+  LeaveTransID INT AUTO_INCREMENT PRIMARY KEY, `Date` DATE NOT NULL, LeaveTypeCode VARCHAR(10) NOT NULL,
+  EmpUserID VARCHAR(50) NOT NULL, Days DECIMAL(6,2) NOT NULL, Description VARCHAR(500), RefNo VARCHAR(20), RefDate DATE,
+  AdjustInSalary INT NOT NULL DEFAULT 0, CreatedBy VARCHAR(50), CreatedDateTime DATETIME);
+
+CREATE TABLE LeaveGeneration (
+  LeaveGenID INT AUTO_INCREMENT PRIMARY KEY, EmpUserID VARCHAR(50) NOT NULL, LeaveTypeCode VARCHAR(10) NOT NULL,
+  FromDate DATE NOT NULL, ToDate DATE NOT NULL, LeaveTransID INT, Description VARCHAR(500), GeneratedBy VARCHAR(50),
+  GeneratedDateTime DATETIME);
+
+CREATE TABLE LeaveRequest (
+  LeaveRequestID INT AUTO_INCREMENT PRIMARY KEY, LRNo VARCHAR(20), LRDate DATE, LRStatus INT NOT NULL DEFAULT 1,
+  EmpUserID VARCHAR(50) NOT NULL, ProjectMgrUserID VARCHAR(50), FromDate DATE, ToDate DATE, Purpose VARCHAR(1000),
+  NoOfDaysLeave DECIMAL(5,1) NOT NULL DEFAULT 0, RejectionRemarks VARCHAR(1000), ApprovedBy VARCHAR(50),
+  ApprovedDateTime DATETIME, CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+
+-- A line is either one leave type over a period (FromDate..ToDate, NoOfDays, LeaveTypeCode) or one day split over
+-- the types (LineDate, CL, SL, COFF, LOP).
+CREATE TABLE LeaveRequestLine (
+  LRDetailsID BIGINT AUTO_INCREMENT PRIMARY KEY, LeaveRequestID INT NOT NULL, FromDate DATE, ToDate DATE,
+  NoOfDays DECIMAL(5,1), LeaveTypeCode VARCHAR(10), PurposeOfLeave VARCHAR(1000), LineDate DATE,
+  CL DECIMAL(4,1) NOT NULL DEFAULT 0, SL DECIMAL(4,1) NOT NULL DEFAULT 0, COFF DECIMAL(4,1) NOT NULL DEFAULT 0,
+  LOP DECIMAL(4,1) NOT NULL DEFAULT 0, LineNoOfDays DECIMAL(4,1), HalfOrFullDay DECIMAL(3,1), ModifiedBy VARCHAR(50),
+  ModifiedDateTime DATETIME);

@@ -2018,8 +2018,7 @@ namespace GalvaTia
 
         public System.IO.Stream SaveLeaveRequest(System.IO.Stream LRData)
         {
-            string data = "";
-            return GetStreamFromString(data);
+            return SaveLeaveRequestNew(LRData);
         }
 
         public System.IO.Stream SaveLeaveRequestNew(System.IO.Stream LRData)

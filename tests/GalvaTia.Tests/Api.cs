@@ -30,6 +30,15 @@ public static class Api
             (int)reply["Status"]!, (string?)reply["ErrMsg"]);
     }
 
+    /// <summary>Posts to a report operation, which answers its rows as bare JSON.</summary>
+    public static async Task<JsonArray> PostReport(string service, string operation, object body)
+    {
+        var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
+        using var response = await Client.PostAsync($"{service}.svc/{operation}", content);
+        response.EnsureSuccessStatusCode();
+        return (JsonArray)JsonNode.Parse(await response.Content.ReadAsStringAsync())!;
+    }
+
     /// <summary>A short text that no other test run uses, for codes and names.</summary>
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..6].ToUpperInvariant();
 

@@ -22,6 +22,9 @@ public class MemberTests
         return (emp, user);
     }
 
+    /// <summary>The application settings every test that saves them uses (leave generation and comp-off read them).</summary>
+    public static readonly object AppSettings = new { WorkingHoursPerDay = 8, CLPerMonth = 1.5m, SLPerMonth = 0.5m, MinHoursForHalfCompOff = 4, MinHoursForFullCompOff = 8 };
+
     [Fact]
     public async Task Login_KnownUserGetsItsRow_WrongPasswordAndInactiveUserAreRefused()
     {
@@ -145,7 +148,7 @@ public class MemberTests
     public async Task Settings_EachSaveChangesItsPart()
     {
         Assert.Equal(0, (await Api.Post("MemberData", "SaveSettings", new { MailServer = "mail.local", MailPort = "25", MailEnableSSL = 1, CompanyName = "Acme", StateID = 1, Mobile1 = "99" })).Status);
-        Assert.Equal(0, (await Api.Post("MemberData", "SaveApplicationSettings", new { WorkingHoursPerDay = 8, CLPerMonth = 1.5m, SLPerMonth = 0.5m, MinHoursForHalfCompOff = 4, MinHoursForFullCompOff = 8 })).Status);
+        Assert.Equal(0, (await Api.Post("MemberData", "SaveApplicationSettings", AppSettings)).Status);
         Assert.Equal(0, (await Api.Post("MemberData", "SavePeriodLockSettings", new { AllowTimesheetForDays = 3, AllowLeaveRequestForDays = 30, PeriodLockDate = "2020-11-30" })).Status);
 
         var s = Assert.Single((await Api.Post("MemberData", "GetSettings", new { })).Rows)!;
