@@ -72,7 +72,9 @@ http {
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO \$fastcgi_path_info;
-      # every operation reads its body as a raw Stream: WCF must not parse a JSON content type itself
+      # Every operation reads its body as a raw stream. JsonContentTypeMapper (DataContract.cs) says so for JSON,
+      # but Mono's configuration cannot register it (contentTypeMapper is unknown to its webHttpBinding, and
+      # webMessageEncoding fails to load), so the body reaches WCF under a raw content type.
       fastcgi_param CONTENT_TYPE application/octet-stream;
       fastcgi_pass 127.0.0.1:$FCGI_PORT;
     }
