@@ -202,3 +202,40 @@ CREATE TABLE LeaveRequestLine (
   CL DECIMAL(4,1) NOT NULL DEFAULT 0, SL DECIMAL(4,1) NOT NULL DEFAULT 0, COFF DECIMAL(4,1) NOT NULL DEFAULT 0,
   LOP DECIMAL(4,1) NOT NULL DEFAULT 0, LineNoOfDays DECIMAL(4,1), HalfOrFullDay DECIMAL(3,1), ModifiedBy VARCHAR(50),
   ModifiedDateTime DATETIME);
+
+-- Tickets. Status 1 (New) is the status of a new ticket; TicketStatusFlow lists the moves a ticket may make.
+CREATE TABLE TicketStatus (TicketStatusID INT PRIMARY KEY, TicketStatusName VARCHAR(50) NOT NULL);
+INSERT INTO TicketStatus VALUES (1,'New'),(2,'Open'),(3,'Resolved'),(4,'Closed'),(5,'Reopened');
+CREATE TABLE TicketStatusFlow (FromStatusID INT NOT NULL, ToStatusID INT NOT NULL, PRIMARY KEY (FromStatusID, ToStatusID));
+INSERT INTO TicketStatusFlow VALUES (1,2),(1,3),(1,4),(2,3),(2,4),(3,4),(3,5),(4,5),(5,2),(5,3),(5,4);
+CREATE TABLE TicketTypes (TicketTypeID INT PRIMARY KEY, TicketType VARCHAR(100) NOT NULL);
+INSERT INTO TicketTypes VALUES (1,'Bug'),(2,'Change request'),(3,'Support'),(4,'New requirement');
+CREATE TABLE Priorities (PriorityID INT PRIMARY KEY, Priority VARCHAR(50) NOT NULL);
+INSERT INTO Priorities VALUES (1,'Critical'),(2,'High'),(3,'Medium'),(4,'Low');
+
+CREATE TABLE Tickets (
+  TicketID BIGINT AUTO_INCREMENT PRIMARY KEY, TicketDate DATETIME, CustomerID VARCHAR(50), ProjectID VARCHAR(50),
+  TicketTypeID INT, TicketSubType VARCHAR(100), PriorityID INT, ModuleID INT, SubModuleID INT, ProductID INT,
+  ShortTitle VARCHAR(500), Description LONGTEXT, ReportedBy VARCHAR(100), ApprovedBy VARCHAR(100), NoOfRelease INT,
+  IsBillable INT, BillingType VARCHAR(50), BillingSubType VARCHAR(50), EstimatedHours DECIMAL(10,2),
+  FixedHours DECIMAL(10,2), BillableHours DECIMAL(10,2), ClientApprovedHours DECIMAL(10,2),
+  TicketStatusID INT NOT NULL DEFAULT 1, IsClosedForTS INT, TicketAssignDateTime DATETIME, TicketResolvedDateTime DATETIME,
+  TicketClosedDateTime DATETIME, CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50),
+  ModifiedDateTime DATETIME);
+
+CREATE TABLE TicketAssignments (
+  TicketAssignmentID BIGINT AUTO_INCREMENT PRIMARY KEY, TicketID BIGINT NOT NULL, AssignedToUserID VARCHAR(50) NOT NULL,
+  AssignedHours DECIMAL(10,2) NOT NULL DEFAULT 0, AdditionalHours DECIMAL(10,2) NOT NULL DEFAULT 0,
+  ReasonForAdditionalHours TEXT, AssignedBy VARCHAR(50), AssignedDateTime DATETIME, UNIQUE (TicketID, AssignedToUserID));
+
+CREATE TABLE TicketUpdates (
+  TicketUpdateID BIGINT AUTO_INCREMENT PRIMARY KEY, TicketID BIGINT NOT NULL, TicketStatusID INT,
+  UpdatedByUserID VARCHAR(50), UpdateDateTime DATETIME, ReasonForReopen TEXT, AssignUserID VARCHAR(50), Comments TEXT);
+
+CREATE TABLE TicketResolutions (
+  TicketResolutionID BIGINT AUTO_INCREMENT PRIMARY KEY, TicketID BIGINT NOT NULL UNIQUE, ResolvedBy VARCHAR(50),
+  ResolvedDate DATETIME, Solution LONGTEXT, ReleaseDeploymentSteps LONGTEXT);
+
+CREATE TABLE TicketFiles (
+  TicketFileID BIGINT AUTO_INCREMENT PRIMARY KEY, TicketID BIGINT, TicketUpdateID BIGINT, TicketResolutionID BIGINT,
+  File LONGBLOB, FileContentType VARCHAR(100), FileName VARCHAR(255), UploadedDateTime DATETIME);
