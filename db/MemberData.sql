@@ -640,3 +640,47 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- AMC hours used: the hours of the AMC's approved generated timesheets (db/Timesheets.sql)
+DELIMITER //
+
+CREATE PROCEDURE UpdateAMCConsumedHours(IN pCustAMCID INT)
+  UPDATE CustomerAMC a SET a.ConsumedHours = (SELECT IFNULL(SUM(x.Hours), 0) FROM GenTimesheets h
+    JOIN GenTimesheetHours x ON x.GenTSID = h.GenTSID WHERE h.CustomerAMCID = pCustAMCID AND h.GenTSStatus = 4)
+  WHERE a.CustAMCID = pCustAMCID //
+
+CREATE PROCEDURE CalculateAMCHours(IN CustomerAMCID INT, IN CustomerID VARCHAR(50), IN LoggedInUser VARCHAR(50))
+BEGIN
+  CALL UpdateAMCConsumedHours(CustomerAMCID);
+  SELECT * FROM AMCList l WHERE l.CustAMCID = CustomerAMCID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Hours bought (AMC lines) and used (approved generated timesheets) per month of the contract, with the balance.
+-- MemberData passes CustomerAMCID, CustomerID and LoggedInUser; Tickets passes UserID, ProjectID and CustomerAMCID.
+CREATE PROCEDURE GetCustomerAMCMonthlySummary(IN CustomerAMCID INT, IN CustomerID VARCHAR(50), IN LoggedInUser VARCHAR(50),
+  IN UserID VARCHAR(50), IN ProjectID VARCHAR(50))
+BEGIN
+  WITH RECURSIVE months AS (
+    SELECT a.CustAMCID, a.CarryFwdHours, CAST(DATE_FORMAT(a.AMCStartDate, '%Y-%m-01') AS DATE) AS MonthStart, a.AMCEndDate
+    FROM CustomerAMC a WHERE (IFNULL(CustomerAMCID, 0) = 0 OR a.CustAMCID = CustomerAMCID)
+      AND (IFNULL(CustomerID, '') = '' OR a.CustomerID = CustomerID) AND (IFNULL(ProjectID, '') = '' OR a.ProjectID = ProjectID)
+      AND a.AMCStartDate IS NOT NULL AND a.AMCEndDate IS NOT NULL
+    UNION ALL
+    SELECT m.CustAMCID, m.CarryFwdHours, m.MonthStart + INTERVAL 1 MONTH, m.AMCEndDate FROM months m
+    WHERE m.MonthStart + INTERVAL 1 MONTH <= m.AMCEndDate),
+  totals AS (
+    SELECT m.CustAMCID, m.MonthStart, m.CarryFwdHours,
+           (SELECT IFNULL(SUM(l.PurHours), 0) FROM CustomerAMCLines l WHERE l.CustAMCID = m.CustAMCID
+              AND l.AMCLineDate >= m.MonthStart AND l.AMCLineDate < m.MonthStart + INTERVAL 1 MONTH) AS PurchasedHours,
+           (SELECT IFNULL(SUM(x.Hours), 0) FROM GenTimesheets h JOIN GenTimesheetHours x ON x.GenTSID = h.GenTSID
+            WHERE h.CustomerAMCID = m.CustAMCID AND h.GenTSStatus = 4
+              AND x.HoursDate >= m.MonthStart AND x.HoursDate < m.MonthStart + INTERVAL 1 MONTH) AS UsedHours
+    FROM months m)
+  SELECT t.CustAMCID, DATE_FORMAT(t.MonthStart, '%m/%Y') AS ForMonth, t.PurchasedHours, t.UsedHours,
+         t.CarryFwdHours + SUM(t.PurchasedHours - t.UsedHours) OVER (PARTITION BY t.CustAMCID ORDER BY t.MonthStart) AS BalanceHours
+  FROM totals t ORDER BY t.CustAMCID, t.MonthStart;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+DELIMITER ;

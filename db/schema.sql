@@ -239,3 +239,30 @@ CREATE TABLE TicketResolutions (
 CREATE TABLE TicketFiles (
   TicketFileID BIGINT AUTO_INCREMENT PRIMARY KEY, TicketID BIGINT, TicketUpdateID BIGINT, TicketResolutionID BIGINT,
   File LONGBLOB, FileContentType VARCHAR(100), FileName VARCHAR(255), UploadedDateTime DATETIME);
+
+-- Timesheets: hours booked by a user on a ticket assigned to it; generated timesheets gather a customer's booked
+-- and fixed hours of a period under its AMC (status 1 saved, 2 submitted, 3 pending approval, 4 approved).
+CREATE TABLE TSInternalStatus (TSInternalStatusID INT PRIMARY KEY, TSInternalStatusName VARCHAR(100) NOT NULL);
+INSERT INTO TSInternalStatus VALUES (1,'In progress'),(2,'Completed'),(3,'On hold');
+CREATE TABLE GenTSStatus (GenTSStatusID INT PRIMARY KEY, GenTSStatusName VARCHAR(50) NOT NULL);
+INSERT INTO GenTSStatus VALUES (1,'Saved'),(2,'Submitted'),(3,'Pending approval'),(4,'Approved');
+
+CREATE TABLE Timesheets (
+  TimesheetID BIGINT AUTO_INCREMENT PRIMARY KEY, UserID VARCHAR(50) NOT NULL, CustomerID VARCHAR(50), ProjectID VARCHAR(50),
+  TicketID BIGINT NOT NULL, TSDate DATE NOT NULL, Hours DECIMAL(6,2) NOT NULL, Description VARCHAR(2000), Location INT,
+  TSInternalStatusID INT, CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME,
+  KEY (UserID, TSDate), KEY (CustomerID, TSDate));
+
+CREATE TABLE GenTimesheets (
+  GenTSID INT AUTO_INCREMENT PRIMARY KEY, CustomerID VARCHAR(50) NOT NULL, ProjectID VARCHAR(50), StartDate DATE,
+  EndDate DATE, CustomerAMCID INT, GenTSStatus INT NOT NULL DEFAULT 1, GeneratedBy VARCHAR(50), GeneratedDateTime DATETIME,
+  SubmittedBy VARCHAR(50), SubmittedDateTime DATETIME, ApprovedBy VARCHAR(50), ApprovedDateTime DATETIME,
+  InvoiceNo VARCHAR(50), ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME);
+
+CREATE TABLE GenTimesheetDetails (
+  GenTSID INT NOT NULL, TimesheetID BIGINT NOT NULL, BillableHours DECIMAL(6,2) NOT NULL DEFAULT 0, Description VARCHAR(2000),
+  ApprovedHours DECIMAL(6,2), PRIMARY KEY (GenTSID, TimesheetID), UNIQUE (TimesheetID));
+
+CREATE TABLE GenFixedHourDetails (
+  GenTSID INT NOT NULL, TicketID BIGINT NOT NULL, BillableHours DECIMAL(6,2) NOT NULL DEFAULT 0,
+  ClientApprovedHours DECIMAL(6,2), PRIMARY KEY (GenTSID, TicketID), UNIQUE (TicketID));

@@ -94,9 +94,10 @@ namespace LFSDAL4NET
                     using (DbDataReader reader = command.ExecuteReader())
                     {
                         // DataTable.Load moves the reader to the next result set, and closes it after the last.
+                        // The tables are named as a DataAdapter names them: Table, Table1, Table2, ...
                         while (!reader.IsClosed)
                         {
-                            DataTable table = new DataTable();
+                            DataTable table = new DataTable(ds.Tables.Count == 0 ? "Table" : "Table" + ds.Tables.Count);
                             table.Load(reader);
                             ds.Tables.Add(table);
                         }
