@@ -322,3 +322,128 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- Holidays, attendance, birthdays and outdoor entries
+DELIMITER //
+
+CREATE VIEW HolidayList AS
+  SELECT h.DayID, h.HolidayWeekendDate, h.DayType, h.DayComment, h.WorkingHours, DAYNAME(h.HolidayWeekendDate) AS WeekDayName,
+         YEAR(h.HolidayWeekendDate) AS Year
+  FROM Holidays h //
+
+CREATE PROCEDURE GetHolidays(IN DayID INT, IN Year INT)
+BEGIN
+  SELECT * FROM HolidayList h WHERE (IFNULL(DayID, 0) = 0 OR h.DayID = DayID) AND (IFNULL(Year, 0) = 0 OR h.Year = Year)
+  ORDER BY h.HolidayWeekendDate;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetAllHolidays()
+BEGIN
+  SELECT * FROM HolidayList h ORDER BY h.HolidayWeekendDate;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Inserts when DayID is 0, else updates (RecMode DeleteHoliday deletes); one row per date.
+CREATE PROCEDURE SaveHoliday(IN RecMode VARCHAR(20), IN DayID INT, IN HolidayWeekendDate DATETIME, IN DayComment VARCHAR(500),
+  IN WorkingHours INT, IN DayType INT)
+proc: BEGIN
+  IF UPPER(IFNULL(RecMode, '')) LIKE 'DELETE%' THEN
+    DELETE h FROM Holidays h WHERE h.DayID = DayID;
+  ELSEIF HolidayWeekendDate < '1900-01-01'
+      OR EXISTS (SELECT 1 FROM Holidays h WHERE h.HolidayWeekendDate = DATE(HolidayWeekendDate) AND h.DayID <> IFNULL(DayID, 0)) THEN
+    SELECT DayID; SELECT 1 AS Status, 'A date that has no entry yet is required.' AS ErrMsg; LEAVE proc;
+  ELSEIF IFNULL(DayID, 0) = 0 THEN
+    INSERT INTO Holidays (HolidayWeekendDate, DayType, DayComment, WorkingHours) VALUES (HolidayWeekendDate, DayType, DayComment, WorkingHours);
+    SET DayID = LAST_INSERT_ID();
+  ELSE
+    UPDATE Holidays h SET h.HolidayWeekendDate = HolidayWeekendDate, h.DayType = DayType, h.DayComment = DayComment,
+      h.WorkingHours = WorkingHours
+    WHERE h.DayID = DayID;
+  END IF;
+  SELECT DayID;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteHoliday(IN DayID INT)
+BEGIN
+  DELETE h FROM Holidays h WHERE h.DayID = DayID;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Day not found.') AS ErrMsg;
+END //
+
+-- An employee's attendance (UserID is its employee ID, or its user's ID) through its card number
+CREATE VIEW AttendanceList AS
+  SELECT e.EmployeeID, u.UserID, a.MachineID, a.AttendanceDate, a.InTime, a.OutTime,
+         ROUND(TIMESTAMPDIFF(MINUTE, a.InTime, a.OutTime) / 60, 2) AS WorkHours
+  FROM Attendance a JOIN Employee e ON e.MachineId = a.MachineID LEFT JOIN Users u ON u.EmployeeID = e.EmployeeID //
+
+CREATE PROCEDURE GetAllMyAttendance(IN UserID VARCHAR(50))
+BEGIN
+  SELECT * FROM AttendanceList a WHERE UserID IN (a.EmployeeID, a.UserID) ORDER BY a.AttendanceDate DESC;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- The dashboard's: the last seven days
+CREATE PROCEDURE GetDBMyAttendance(IN UserID VARCHAR(50))
+BEGIN
+  SELECT * FROM AttendanceList a WHERE UserID IN (a.EmployeeID, a.UserID) AND a.AttendanceDate > CURDATE() - INTERVAL 7 DAY
+  ORDER BY a.AttendanceDate DESC;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Active employees whose birthday falls in the month (in the coming 30 days when Month is 0)
+CREATE PROCEDURE GetBirthdays(IN Month INT)
+BEGIN
+  SELECT e.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, e.BirthDate, d.NextBirthday FROM Employee e
+  JOIN (SELECT x.EmployeeID, x.BirthDate + INTERVAL (YEAR(CURDATE()) - YEAR(x.BirthDate)
+          + (x.BirthDate + INTERVAL (YEAR(CURDATE()) - YEAR(x.BirthDate)) YEAR < CURDATE())) YEAR AS NextBirthday
+        FROM Employee x WHERE x.BirthDate IS NOT NULL) d ON d.EmployeeID = e.EmployeeID
+  WHERE e.IsActive = 1 AND IF(IFNULL(Month, 0) = 0, d.NextBirthday < CURDATE() + INTERVAL 30 DAY, MONTH(e.BirthDate) = Month)
+  ORDER BY IF(IFNULL(Month, 0) = 0, d.NextBirthday, DAY(e.BirthDate)), EmpName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetMyOutdoorEntries(IN EmployeeID VARCHAR(50))
+BEGIN
+  SELECT o.EmployeeID, o.ODDate, o.InTime, o.OutTime, o.ProjectID, p.ProjectName, o.Remarks
+  FROM OutdoorEntries o LEFT JOIN Project p ON p.ProjectID = o.ProjectID WHERE o.EmployeeID = EmployeeID
+  ORDER BY o.ODDate, o.InTime;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- An entry is keyed by employee, date and in-time; RecMode Insert, Update or Delete. An out-time left out is not given.
+CREATE PROCEDURE SaveOutdoorEntry(IN RecMode VARCHAR(20), IN EmployeeID VARCHAR(50), IN ODDate DATETIME, IN InTime DATETIME,
+  IN OutTime DATETIME, IN ProjectID VARCHAR(50), IN Remarks VARCHAR(1000), IN LoggedInUserID VARCHAR(50))
+proc: BEGIN
+  DECLARE vExists INT DEFAULT (SELECT COUNT(*) FROM OutdoorEntries o WHERE o.EmployeeID = EmployeeID
+    AND o.ODDate = DATE(ODDate) AND o.InTime = InTime);
+  SET OutTime = IF(OutTime < '1900-01-01', NULL, OutTime);
+  IF NOT EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeID = EmployeeID) OR ODDate < '1900-01-01' OR InTime < '1900-01-01' THEN
+    SELECT EmployeeID; SELECT 1 AS Status, 'An employee, a date and an in-time are required.' AS ErrMsg; LEAVE proc;
+  END IF;
+  IF UPPER(IFNULL(RecMode, '')) LIKE 'DELETE%' THEN
+    DELETE o FROM OutdoorEntries o WHERE o.EmployeeID = EmployeeID AND o.ODDate = DATE(ODDate) AND o.InTime = InTime;
+  ELSEIF UPPER(IFNULL(RecMode, '')) LIKE 'INSERT%' THEN
+    IF vExists > 0 THEN
+      SELECT EmployeeID; SELECT 2 AS Status, 'The entry exists already.' AS ErrMsg; LEAVE proc;
+    END IF;
+    INSERT INTO OutdoorEntries (EmployeeID, ODDate, InTime, OutTime, ProjectID, Remarks, CreatedBy, CreatedDateTime)
+    VALUES (EmployeeID, ODDate, InTime, OutTime, ProjectID, Remarks, LoggedInUserID, NOW());
+  ELSEIF vExists = 0 THEN
+    SELECT EmployeeID; SELECT 3 AS Status, 'Entry not found.' AS ErrMsg; LEAVE proc;
+  ELSE
+    UPDATE OutdoorEntries o SET o.OutTime = OutTime, o.ProjectID = ProjectID, o.Remarks = Remarks,
+      o.ModifiedBy = LoggedInUserID, o.ModifiedDateTime = NOW()
+    WHERE o.EmployeeID = EmployeeID AND o.ODDate = DATE(ODDate) AND o.InTime = InTime;
+  END IF;
+  SELECT EmployeeID, DATE(ODDate) AS ODDate, InTime;
+  SELECT 0 AS Status, 'Saved.' AS ErrMsg;
+END //
+
+CREATE PROCEDURE DeleteOutdoorEntry(IN EmployeeID VARCHAR(50), IN ODDate DATETIME, IN InTime DATETIME)
+BEGIN
+  DELETE o FROM OutdoorEntries o WHERE o.EmployeeID = EmployeeID AND o.ODDate = DATE(ODDate) AND o.InTime = InTime;
+  SELECT IF(ROW_COUNT() > 0, 0, 1) AS Status, IF(ROW_COUNT() > 0, 'Deleted.', 'Entry not found.') AS ErrMsg;
+END //
+
+DELIMITER ;

@@ -266,3 +266,19 @@ CREATE TABLE GenTimesheetDetails (
 CREATE TABLE GenFixedHourDetails (
   GenTSID INT NOT NULL, TicketID BIGINT NOT NULL, BillableHours DECIMAL(6,2) NOT NULL DEFAULT 0,
   ClientApprovedHours DECIMAL(6,2), PRIMARY KEY (GenTSID, TicketID), UNIQUE (TicketID));
+
+-- Holidays and working-day overrides (DayType 1 holiday, 0 working day)
+CREATE TABLE Holidays (
+  DayID INT AUTO_INCREMENT PRIMARY KEY, HolidayWeekendDate DATE NOT NULL UNIQUE, DayType INT NOT NULL DEFAULT 1,
+  DayComment VARCHAR(500), WorkingHours INT NOT NULL DEFAULT 0);
+
+-- Filled by the office's attendance card machine (a device this project does not hold): one row per card and day.
+-- MachineID is the card number, which Employee.MachineId links to its employee.
+CREATE TABLE Attendance (
+  MachineID VARCHAR(50) NOT NULL, AttendanceDate DATE NOT NULL, InTime DATETIME, OutTime DATETIME,
+  PRIMARY KEY (MachineID, AttendanceDate));
+
+CREATE TABLE OutdoorEntries (
+  EmployeeID VARCHAR(50) NOT NULL, ODDate DATE NOT NULL, InTime DATETIME NOT NULL, OutTime DATETIME, ProjectID VARCHAR(50),
+  Remarks VARCHAR(1000), CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME,
+  PRIMARY KEY (EmployeeID, ODDate, InTime));
