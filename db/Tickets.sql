@@ -304,3 +304,208 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- Dashboards, manager reports and charts. Administrators, HR and project managers (roles 1 to 3) see every
+-- employee; the others see their own data. Reports and charts answer their rows as they are.
+DELIMITER //
+
+CREATE FUNCTION SeesAll(pUserID VARCHAR(50)) RETURNS INT READS SQL DATA
+  RETURN EXISTS (SELECT 1 FROM Users u WHERE u.UserID = pUserID AND u.RoleID IN (1, 2, 3)) //
+
+CREATE PROCEDURE GetDashboardWidgets(IN UserID VARCHAR(50), IN RID INT)
+BEGIN
+  SELECT w.WidgetID, w.WidgetName FROM DashboardWidgets w JOIN RoleWidgets r ON r.WidgetID = w.WidgetID
+  WHERE r.RoleID = IFNULL(NULLIF(RID, 0), (SELECT u.RoleID FROM Users u WHERE u.UserID = UserID)) ORDER BY w.SortOrder;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetDBTicketSummary(IN UserID VARCHAR(50))
+BEGIN
+  SELECT s.TicketStatusID, s.TicketStatusName, COUNT(v.TicketID) AS TicketCount
+  FROM TicketStatus s LEFT JOIN (Tickets t JOIN UserTickets v ON v.TicketID = t.TicketID AND v.UserID = UserID)
+    ON t.TicketStatusID = s.TicketStatusID
+  GROUP BY s.TicketStatusID, s.TicketStatusName ORDER BY s.TicketStatusID;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Hours booked per day of the last seven days against the working hours of a day
+CREATE PROCEDURE GetDBTimesheetStatus(IN UserID VARCHAR(50))
+BEGIN
+  WITH RECURSIVE days AS (SELECT CURDATE() - INTERVAL 6 DAY AS TSDate UNION ALL SELECT d.TSDate + INTERVAL 1 DAY FROM days d WHERE d.TSDate < CURDATE())
+  SELECT d.TSDate AS `Date`, IFNULL(SUM(ts.Hours), 0) AS BookedHours,
+         (SELECT s.WorkingHoursPerDay FROM AppSettings s WHERE s.SettingsID = 1) AS WorkingHours
+  FROM days d LEFT JOIN Timesheets ts ON ts.TSDate = d.TSDate AND ts.UserID = UserID GROUP BY d.TSDate ORDER BY d.TSDate;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+CREATE PROCEDURE GetDBTimesheetStatusEMP(IN UserID VARCHAR(50))
+BEGIN
+  SELECT u.UserID, e.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName,
+         IFNULL(SUM(IF(ts.TSDate > CURDATE() - INTERVAL 7 DAY, ts.Hours, 0)), 0) AS BookedHoursLast7Days,
+         MAX(ts.TSDate) AS LastBookedDate
+  FROM Users u JOIN Employee e ON e.EmployeeID = u.EmployeeID LEFT JOIN Timesheets ts ON ts.UserID = u.UserID
+  WHERE SeesAll(UserID) AND e.IsActive = 1 GROUP BY u.UserID, e.EmployeeID, EmpName ORDER BY EmpName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Hours booked this month per project of the user's (every project's for those who see all)
+CREATE PROCEDURE GetDBProjectWiseTimesheetStatus(IN UserID VARCHAR(50))
+BEGIN
+  SELECT p.ProjectID, p.ProjectName, IFNULL(SUM(ts.Hours), 0) AS BookedHours FROM Project p
+  LEFT JOIN Timesheets ts ON ts.ProjectID = p.ProjectID AND ts.TSDate >= DATE_FORMAT(CURDATE(), '%Y-%m-01')
+  WHERE p.IsActive = 1 AND (SeesAll(UserID) OR p.ProjectID IN (SELECT x.ProjectID FROM UserProjects x WHERE x.UserID = UserID))
+  GROUP BY p.ProjectID, p.ProjectName ORDER BY p.ProjectName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Estimated hours of a project's tickets against the hours booked on them
+CREATE PROCEDURE GetDBProjectWisePerformance(IN UserID VARCHAR(50))
+BEGIN
+  SELECT p.ProjectID, p.ProjectName,
+         (SELECT IFNULL(SUM(t.EstimatedHours), 0) FROM Tickets t WHERE t.ProjectID = p.ProjectID) AS EstimatedHours,
+         (SELECT IFNULL(SUM(ts.Hours), 0) FROM Timesheets ts WHERE ts.ProjectID = p.ProjectID) AS BookedHours
+  FROM Project p
+  WHERE p.IsActive = 1 AND (SeesAll(UserID) OR p.ProjectID IN (SELECT x.ProjectID FROM UserProjects x WHERE x.UserID = UserID))
+  ORDER BY p.ProjectName;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Active AMC contracts ending, and unpaid BREP amounts falling due, within the alert days of the settings
+CREATE PROCEDURE GetDBAlerts(IN UserID VARCHAR(50))
+BEGIN
+  SELECT 'AMC' AS AlertType, a.CustAMCID AS RefID, c.CompanyName AS CustomerName, a.ProjectID, a.AMCEndDate AS DueDate
+  FROM CustomerAMC a JOIN Customer c ON c.CustomerID = a.CustomerID JOIN AppSettings s ON s.SettingsID = 1
+  WHERE a.IsActive = 1 AND a.AMCEndDate BETWEEN CURDATE() AND CURDATE() + INTERVAL s.AMCDays DAY
+  UNION ALL
+  SELECT 'BREP', b.CustBREPID, c.CompanyName, NULL, b.BREPDueDate
+  FROM CustomerBREP b JOIN Customer c ON c.CustomerID = b.CustomerID JOIN AppSettings s ON s.SettingsID = 1
+  WHERE b.BREPPaidDate IS NULL AND b.BREPDueDate BETWEEN CURDATE() AND CURDATE() + INTERVAL s.BREPDays DAY
+  ORDER BY DueDate;
+  SELECT 0 AS Status, '' AS ErrMsg;
+END //
+
+-- Manager reports: a period, a project, and comma lists of ticket types and statuses (''/NULL means all)
+CREATE PROCEDURE RptMgrTickets(IN FromDate DATETIME, IN ToDate DATETIME, IN ProjectID VARCHAR(50), IN TicketTypeID VARCHAR(200),
+  IN TicketStatusID VARCHAR(200), IN UserID VARCHAR(50))
+  SELECT t.* FROM TicketList t
+  WHERE (FromDate IS NULL OR DATE(t.TicketDate) >= DATE(FromDate)) AND (ToDate IS NULL OR DATE(t.TicketDate) <= DATE(ToDate))
+    AND (IFNULL(ProjectID, '') = '' OR t.ProjectID = ProjectID)
+    AND (IFNULL(TicketTypeID, '') = '' OR FIND_IN_SET(t.TicketTypeID, REPLACE(TicketTypeID, ' ', '')) > 0)
+    AND (IFNULL(TicketStatusID, '') = '' OR FIND_IN_SET(t.TicketStatusID, REPLACE(TicketStatusID, ' ', '')) > 0)
+  ORDER BY t.TicketDate, t.TicketID //
+
+CREATE PROCEDURE RptMgrTimesheets(IN FromDate DATETIME, IN ToDate DATETIME, IN ProjectID VARCHAR(50), IN TicketTypeID VARCHAR(200),
+  IN TicketStatusID VARCHAR(200), IN UserID VARCHAR(50))
+  SELECT ts.TimesheetID, ts.TSDate AS `Date`, ts.UserID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, ts.ProjectID,
+         t.ProjectName, ts.TicketID, t.ShortTitle, t.TicketType, t.TicketStatusName, ts.Hours, ts.Description
+  FROM Timesheets ts JOIN TicketList t ON t.TicketID = ts.TicketID LEFT JOIN Users u ON u.UserID = ts.UserID
+  LEFT JOIN Employee e ON e.EmployeeID = u.EmployeeID
+  WHERE (FromDate IS NULL OR ts.TSDate >= DATE(FromDate)) AND (ToDate IS NULL OR ts.TSDate <= DATE(ToDate))
+    AND (IFNULL(ProjectID, '') = '' OR ts.ProjectID = ProjectID)
+    AND (IFNULL(TicketTypeID, '') = '' OR FIND_IN_SET(t.TicketTypeID, REPLACE(TicketTypeID, ' ', '')) > 0)
+    AND (IFNULL(TicketStatusID, '') = '' OR FIND_IN_SET(t.TicketStatusID, REPLACE(TicketStatusID, ' ', '')) > 0)
+  ORDER BY ts.TSDate, ts.TimesheetID //
+
+-- Hours assigned against hours booked (in the period) per ticket and assignee
+CREATE PROCEDURE RptMgrAssignedBookedTimesheets(IN FromDate DATETIME, IN ToDate DATETIME, IN ProjectID VARCHAR(50),
+  IN TicketTypeID VARCHAR(200), IN TicketStatusID VARCHAR(200), IN UserID VARCHAR(50))
+  SELECT a.TicketID, t.ShortTitle, t.ProjectID, t.ProjectName, a.AssignedToUserID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName,
+         a.AssignedHours + a.AdditionalHours AS AssignedHours,
+         (SELECT IFNULL(SUM(ts.Hours), 0) FROM Timesheets ts WHERE ts.TicketID = a.TicketID AND ts.UserID = a.AssignedToUserID
+            AND (FromDate IS NULL OR ts.TSDate >= DATE(FromDate)) AND (ToDate IS NULL OR ts.TSDate <= DATE(ToDate))) AS BookedHours
+  FROM TicketAssignments a JOIN TicketList t ON t.TicketID = a.TicketID LEFT JOIN Users u ON u.UserID = a.AssignedToUserID
+  LEFT JOIN Employee e ON e.EmployeeID = u.EmployeeID
+  WHERE (IFNULL(ProjectID, '') = '' OR t.ProjectID = ProjectID)
+    AND (IFNULL(TicketTypeID, '') = '' OR FIND_IN_SET(t.TicketTypeID, REPLACE(TicketTypeID, ' ', '')) > 0)
+    AND (IFNULL(TicketStatusID, '') = '' OR FIND_IN_SET(t.TicketStatusID, REPLACE(TicketStatusID, ' ', '')) > 0)
+  ORDER BY a.TicketID, a.AssignedToUserID //
+
+-- Booked hours of the lines between two months (the end month counts whole) on tickets of a billing type
+CREATE VIEW BookedHours AS
+  SELECT ts.TimesheetID, ts.TSDate, DATE_FORMAT(ts.TSDate, '%m/%Y') AS ForMonth, DATE_FORMAT(ts.TSDate, '%Y-%m') AS MonthKey,
+         ts.UserID, u.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, ts.ProjectID, p.ProjectName,
+         t.BillingType, t.BillingSubType, ts.Hours
+  FROM Timesheets ts JOIN Tickets t ON t.TicketID = ts.TicketID LEFT JOIN Project p ON p.ProjectID = ts.ProjectID
+  LEFT JOIN Users u ON u.UserID = ts.UserID LEFT JOIN Employee e ON e.EmployeeID = u.EmployeeID //
+
+CREATE PROCEDURE RptMgrMonthwiseTimesheets(IN FromDate DATETIME, IN ToDate DATETIME, IN UserID VARCHAR(50),
+  IN ProjectID VARCHAR(50), IN BillingType VARCHAR(50))
+  SELECT b.ForMonth, b.ProjectID, b.ProjectName, SUM(b.Hours) AS BookedHours FROM BookedHours b
+  WHERE (FromDate IS NULL OR b.TSDate >= DATE(FromDate)) AND (ToDate IS NULL OR b.TSDate <= LAST_DAY(ToDate))
+    AND (IFNULL(ProjectID, '') = '' OR b.ProjectID = ProjectID) AND (IFNULL(BillingType, '') = '' OR b.BillingType = BillingType)
+  GROUP BY b.MonthKey, b.ForMonth, b.ProjectID, b.ProjectName ORDER BY b.MonthKey, b.ProjectName //
+
+CREATE PROCEDURE ChartMgrMonthwiseProjectwiseTimesheets(IN FromDate DATETIME, IN ToDate DATETIME, IN UserID VARCHAR(50),
+  IN ProjectID VARCHAR(50), IN BillingType VARCHAR(50), IN BillingSubType VARCHAR(50))
+  SELECT b.ForMonth, b.ProjectID, b.ProjectName, SUM(b.Hours) AS BookedHours FROM BookedHours b
+  WHERE (FromDate IS NULL OR b.TSDate >= DATE(FromDate)) AND (ToDate IS NULL OR b.TSDate <= LAST_DAY(ToDate))
+    AND (IFNULL(ProjectID, '') = '' OR b.ProjectID = ProjectID) AND (IFNULL(BillingType, '') = '' OR b.BillingType = BillingType)
+    AND (IFNULL(BillingSubType, '') = '' OR b.BillingSubType = BillingSubType)
+  GROUP BY b.MonthKey, b.ForMonth, b.ProjectID, b.ProjectName ORDER BY b.MonthKey, b.ProjectName //
+
+CREATE PROCEDURE ChartMgrMonthwiseTimesheets(IN FromDate DATETIME, IN ToDate DATETIME, IN UserID VARCHAR(50),
+  IN ProjectID VARCHAR(50), IN BillingType VARCHAR(50))
+  SELECT b.ForMonth, SUM(b.Hours) AS BookedHours FROM BookedHours b
+  WHERE (FromDate IS NULL OR b.TSDate >= DATE(FromDate)) AND (ToDate IS NULL OR b.TSDate <= LAST_DAY(ToDate))
+    AND (IFNULL(ProjectID, '') = '' OR b.ProjectID = ProjectID) AND (IFNULL(BillingType, '') = '' OR b.BillingType = BillingType)
+  GROUP BY b.MonthKey, b.ForMonth ORDER BY b.MonthKey //
+
+CREATE PROCEDURE ChartMgrEmpwiseProjectTimesheets(IN FromDate DATETIME, IN ToDate DATETIME, IN UserID VARCHAR(50),
+  IN EmployeeID VARCHAR(50), IN BillingType VARCHAR(50))
+  SELECT b.EmployeeID, b.EmpName, b.ProjectID, b.ProjectName, SUM(b.Hours) AS BookedHours FROM BookedHours b
+  WHERE (FromDate IS NULL OR b.TSDate >= DATE(FromDate)) AND (ToDate IS NULL OR b.TSDate <= LAST_DAY(ToDate))
+    AND (IFNULL(EmployeeID, '') = '' OR b.EmployeeID = EmployeeID) AND (IFNULL(BillingType, '') = '' OR b.BillingType = BillingType)
+  GROUP BY b.EmployeeID, b.EmpName, b.ProjectID, b.ProjectName ORDER BY b.EmpName, b.ProjectName //
+
+-- Attendance against booked hours per employee and day of a month, with the day's outdoor remarks when asked
+CREATE PROCEDURE RptMgrAttendanceVSTimesheets(IN month INT, IN year INT, IN UserID VARCHAR(50), IN ShowODRemarks INT)
+  WITH RECURSIVE days AS (SELECT MAKEDATE(year, 1) + INTERVAL (month - 1) MONTH AS Day
+    UNION ALL SELECT d.Day + INTERVAL 1 DAY FROM days d WHERE d.Day < LAST_DAY(MAKEDATE(year, 1) + INTERVAL (month - 1) MONTH))
+  SELECT e.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, d.Day AS `Date`,
+         ROUND(IFNULL(TIMESTAMPDIFF(MINUTE, a.InTime, a.OutTime), 0) / 60, 2) AS AttendanceHours,
+         (SELECT IFNULL(SUM(ts.Hours), 0) FROM Timesheets ts WHERE ts.UserID = u.UserID AND ts.TSDate = d.Day) AS BookedHours,
+         IF(ShowODRemarks, (SELECT GROUP_CONCAT(o.Remarks SEPARATOR '; ') FROM OutdoorEntries o
+            WHERE o.EmployeeID = e.EmployeeID AND o.ODDate = d.Day), NULL) AS ODRemarks
+  FROM Employee e LEFT JOIN Users u ON u.EmployeeID = e.EmployeeID CROSS JOIN days d
+  LEFT JOIN Attendance a ON a.MachineID = e.MachineId AND a.AttendanceDate = d.Day
+  WHERE e.IsActive = 1 ORDER BY EmpName, d.Day //
+
+CREATE PROCEDURE RptMgrAttendanceVSTimesheetsWeekly(IN month INT, IN year INT, IN UserID VARCHAR(50), IN ShowODRemarks INT)
+  WITH RECURSIVE days AS (SELECT MAKEDATE(year, 1) + INTERVAL (month - 1) MONTH AS Day
+    UNION ALL SELECT d.Day + INTERVAL 1 DAY FROM days d WHERE d.Day < LAST_DAY(MAKEDATE(year, 1) + INTERVAL (month - 1) MONTH))
+  SELECT e.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, MIN(d.Day) AS WeekStart, MAX(d.Day) AS WeekEnd,
+         ROUND(SUM(IFNULL(TIMESTAMPDIFF(MINUTE, a.InTime, a.OutTime), 0)) / 60, 2) AS AttendanceHours,
+         SUM((SELECT IFNULL(SUM(ts.Hours), 0) FROM Timesheets ts WHERE ts.UserID = u.UserID AND ts.TSDate = d.Day)) AS BookedHours,
+         IF(ShowODRemarks, GROUP_CONCAT((SELECT GROUP_CONCAT(o.Remarks SEPARATOR '; ') FROM OutdoorEntries o
+            WHERE o.EmployeeID = e.EmployeeID AND o.ODDate = d.Day) SEPARATOR '; '), NULL) AS ODRemarks
+  FROM Employee e LEFT JOIN Users u ON u.EmployeeID = e.EmployeeID CROSS JOIN days d
+  LEFT JOIN Attendance a ON a.MachineID = e.MachineId AND a.AttendanceDate = d.Day
+  WHERE e.IsActive = 1 GROUP BY e.EmployeeID, EmpName, YEARWEEK(d.Day, 3) ORDER BY EmpName, WeekStart //
+
+CREATE PROCEDURE RptMgrOutdoorEntries(IN month INT, IN year INT, IN UserID VARCHAR(50))
+  SELECT o.EmployeeID, CONCAT_WS(' ', e.FirstName, e.LastName) AS EmpName, o.ODDate, o.InTime, o.OutTime, o.ProjectID,
+         p.ProjectName, o.Remarks
+  FROM OutdoorEntries o JOIN Employee e ON e.EmployeeID = o.EmployeeID LEFT JOIN Project p ON p.ProjectID = o.ProjectID
+  WHERE MONTH(o.ODDate) = month AND YEAR(o.ODDate) = year ORDER BY o.ODDate, EmpName, o.InTime //
+
+-- AMC reports: hours bought and used (approved generated timesheets of the period) per contract
+CREATE PROCEDURE RptAMCHoursSummaryReport(IN UserID VARCHAR(50), IN ProjectID VARCHAR(50), IN CustomerAMCID INT,
+  IN StartDate DATETIME, IN EndDate DATETIME)
+  SELECT a.CustAMCID, a.CustomerID, a.CustomerName, a.ProjectID, a.ProjectName, a.AMCStartDate, a.AMCEndDate,
+         a.PurchaseHours + a.CarryFwdHours AS PurchasedHours,
+         (SELECT IFNULL(SUM(x.Hours), 0) FROM GenTimesheets h JOIN GenTimesheetHours x ON x.GenTSID = h.GenTSID
+          WHERE h.CustomerAMCID = a.CustAMCID AND h.GenTSStatus = 4 AND (StartDate IS NULL OR x.HoursDate >= DATE(StartDate))
+            AND (EndDate IS NULL OR x.HoursDate <= DATE(EndDate))) AS UsedHours,
+         a.BalanceHours
+  FROM AMCList a WHERE (IFNULL(ProjectID, '') = '' OR a.ProjectID = ProjectID)
+    AND (IFNULL(CustomerAMCID, 0) = 0 OR a.CustAMCID = CustomerAMCID)
+  ORDER BY a.CustomerName, a.CustAMCID //
+
+CREATE PROCEDURE RptAMCDetails(IN UserID VARCHAR(50), IN ProjectID VARCHAR(50), IN CustomerAMCID INT)
+  SELECT a.CustAMCID, a.CustomerName, a.ProjectID, a.ProjectName, a.AMCStartDate, a.AMCEndDate, a.IsActive, l.AMCLineDate,
+         l.PurDays, l.PurHours, l.PerDayRate, l.Amount, l.InvoiceNo, l.InvoiceDate, l.PaidDate
+  FROM AMCList a LEFT JOIN CustomerAMCLines l ON l.CustAMCID = a.CustAMCID
+  WHERE (IFNULL(ProjectID, '') = '' OR a.ProjectID = ProjectID) AND (IFNULL(CustomerAMCID, 0) = 0 OR a.CustAMCID = CustomerAMCID)
+  ORDER BY a.CustAMCID, l.AMCLineDate //
+
+DELIMITER ;

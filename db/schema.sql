@@ -282,3 +282,11 @@ CREATE TABLE OutdoorEntries (
   EmployeeID VARCHAR(50) NOT NULL, ODDate DATE NOT NULL, InTime DATETIME NOT NULL, OutTime DATETIME, ProjectID VARCHAR(50),
   Remarks VARCHAR(1000), CreatedBy VARCHAR(50), CreatedDateTime DATETIME, ModifiedBy VARCHAR(50), ModifiedDateTime DATETIME,
   PRIMARY KEY (EmployeeID, ODDate, InTime));
+
+-- Dashboard widgets and the roles that see them
+CREATE TABLE DashboardWidgets (WidgetID INT PRIMARY KEY, WidgetName VARCHAR(100) NOT NULL, SortOrder INT NOT NULL DEFAULT 0);
+INSERT INTO DashboardWidgets VALUES (1,'Ticket summary',1),(2,'My timesheet status',2),(3,'Employees timesheet status',3),
+  (4,'Project-wise timesheets',4),(5,'Project-wise performance',5),(6,'Alerts',6),(7,'My attendance',7),(8,'Birthdays',8);
+CREATE TABLE RoleWidgets (RoleID INT NOT NULL, WidgetID INT NOT NULL, PRIMARY KEY (RoleID, WidgetID));
+INSERT INTO RoleWidgets VALUES (1,1),(1,3),(1,4),(1,5),(1,6),(1,8),(2,2),(2,3),(2,7),(2,8),(3,1),(3,2),(3,3),(3,4),(3,5),(3,6),
+  (3,7),(3,8),(4,1),(4,2),(4,7),(4,8),(5,1);

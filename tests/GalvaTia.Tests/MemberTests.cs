@@ -23,7 +23,7 @@ public class MemberTests
     }
 
     /// <summary>The application settings every test that saves them uses (leave generation and comp-off read them).</summary>
-    public static readonly object AppSettings = new { WorkingHoursPerDay = 8, CLPerMonth = 1.5m, SLPerMonth = 0.5m, MinHoursForHalfCompOff = 4, MinHoursForFullCompOff = 8 };
+    public static readonly object AppSettings = new { WorkingHoursPerDay = 8, CLPerMonth = 1.5m, SLPerMonth = 0.5m, MinHoursForHalfCompOff = 4, MinHoursForFullCompOff = 8, AMCDays = 30, BREPDays = 30 };
 
     [Fact]
     public async Task Login_KnownUserGetsItsRow_WrongPasswordAndInactiveUserAreRefused()
