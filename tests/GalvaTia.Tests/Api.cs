@@ -30,6 +30,13 @@ public static class Api
             (int)reply["Status"]!, (string?)reply["ErrMsg"]);
     }
 
+    /// <summary>Posts to an operation that forces Status 0 (submit, cancel, delete, ...): the verdict is the first row's Status and ErrMsg.</summary>
+    public static async Task<Reply> PostVerdict(string service, string operation, object body)
+    {
+        var r = await Post(service, operation, body);
+        return new Reply(r.Data, (int)r.Rows[0]!["Status"]!, (string?)r.Rows[0]!["ErrMsg"]);
+    }
+
     /// <summary>Posts to a report operation, which answers its rows as bare JSON.</summary>
     public static async Task<JsonArray> PostReport(string service, string operation, object body)
     {

@@ -26,12 +26,6 @@ public class HRRequestTests
 
     static async Task<JsonNode> Travels(string user, int id) => Assert.Single((await Api.Post("HR", "GetTravelRequests", new { TravelRequestID = id, LoggedInUserID = user })).Rows)!;
 
-    static async Task<Reply> Verdict(string operation, object body)
-    {
-        var r = await Api.Post("HR", operation, body);
-        return new Reply(r.Data, (int)r.Rows[0]!["Status"]!, (string?)r.Rows[0]!["ErrMsg"]);
-    }
-
     [Fact]
     public async Task ApprovalConfiguration_SaveTwoProcessesReadBack()
     {
@@ -53,8 +47,8 @@ public class HRRequestTests
         Assert.Equal(("Bengaluru", 750m, "10-03-2026 00:00:00"), ((string?)edited["Destination"], (decimal)edited["TotalCost"]!, (string?)edited["FromDate"]));
 
         foreach (var id in new[] { a, b })
-            Assert.Equal(0, (await Verdict("SubmitTravelRequest", new { TravelRequestID = id, LoggedInUserID = employee })).Status);
-        var again = await Verdict("SubmitTravelRequest", new { TravelRequestID = a, LoggedInUserID = employee });
+            Assert.Equal(0, (await Api.PostVerdict("HR", "SubmitTravelRequest", new { TravelRequestID = id, LoggedInUserID = employee })).Status);
+        var again = await Api.PostVerdict("HR", "SubmitTravelRequest", new { TravelRequestID = a, LoggedInUserID = employee });
         Assert.NotEqual(0, again.Status);
         Assert.Contains("saved", again.ErrMsg);
 
@@ -70,9 +64,9 @@ public class HRRequestTests
         Assert.Equal((Rejected, "Too costly"), ((int)rejected["TRStatus"]!, (string?)rejected["RejectionRemarks"]));
 
         int c = await SaveTravel(employee);
-        Assert.Equal(0, (await Verdict("CancelTravelRequest", new { TravelRequestID = c, LoggedInUserID = employee })).Status);
+        Assert.Equal(0, (await Api.PostVerdict("HR", "CancelTravelRequest", new { TravelRequestID = c, LoggedInUserID = employee })).Status);
         Assert.Equal(Cancelled, (int)(await Travels(employee, c))["TRStatus"]!);
-        Assert.NotEqual(0, (await Verdict("SubmitTravelRequest", new { TravelRequestID = c, LoggedInUserID = employee })).Status);
+        Assert.NotEqual(0, (await Api.PostVerdict("HR", "SubmitTravelRequest", new { TravelRequestID = c, LoggedInUserID = employee })).Status);
     }
 
     static async Task<int> SaveExpense(string user)
@@ -103,12 +97,12 @@ public class HRRequestTests
         Assert.NotEqual(0, (await Api.Post("HR", "CheckAddExpReqValidation", new { EmployeeID = employee })).Status);
         Assert.Equal(a, (int)Assert.Single((await Api.Post("HR", "GetLastExpenseReqInfo", new { CurrencyCode = "INR", LoggedInUserID = employee })).Rows)!["ExpenseRequestID"]!);
 
-        Assert.NotEqual(0, (await Verdict("SubmitExpenseRequest", new { ExpenseRequestID = a, LoggedInUserID = employee })).Status);
+        Assert.NotEqual(0, (await Api.PostVerdict("HR", "SubmitExpenseRequest", new { ExpenseRequestID = a, LoggedInUserID = employee })).Status);
         await Api.Post("HR", "SaveERLine", new[] { Line(a, "02/03/2026", 250m) });
-        Assert.Equal(0, (await Verdict("SubmitExpenseRequest", new { ExpenseRequestID = a, LoggedInUserID = employee })).Status);
+        Assert.Equal(0, (await Api.PostVerdict("HR", "SubmitExpenseRequest", new { ExpenseRequestID = a, LoggedInUserID = employee })).Status);
         int b = await SaveExpense(employee);
         await Api.Post("HR", "SaveERLine", new[] { Line(b, "03/03/2026", 90m) });
-        await Verdict("SubmitExpenseRequest", new { ExpenseRequestID = b, LoggedInUserID = employee });
+        await Api.PostVerdict("HR", "SubmitExpenseRequest", new { ExpenseRequestID = b, LoggedInUserID = employee });
 
         var pending = (await Api.Post("HR", "GetExpenseRequestsForApproval", new { LoggedInUserID = approver })).Rows.Select(r => (int)r!["ExpenseRequestID"]!).ToList();
         Assert.True(pending.Contains(a) && pending.Contains(b));
@@ -120,7 +114,7 @@ public class HRRequestTests
         Assert.Equal("No bill", (string?)mine.Single(r => (int)r!["ExpenseRequestID"]! == b)!["RejectionRemarks"]);
 
         int c = await SaveExpense(employee);
-        Assert.Equal(0, (await Verdict("CancelExpenseRequest", new { ExpenseRequestID = c, LoggedInUserID = employee })).Status);
+        Assert.Equal(0, (await Api.PostVerdict("HR", "CancelExpenseRequest", new { ExpenseRequestID = c, LoggedInUserID = employee })).Status);
         Assert.Equal(0, (await Api.Post("HR", "CheckAddExpReqValidation", new { EmployeeID = employee })).Status);
     }
 
@@ -137,7 +131,7 @@ public class HRRequestTests
         Assert.Equal(new[] { 120m, 80.5m }, lines.Select(r => (decimal)r!["Amount"]!));
         Assert.Equal(200.5m, (decimal)(await Api.Post("HR", "GetExpenseRequests", new { ExpenseRequestID = er, LoggedInUserID = employee })).Rows[0]!["TotalExpense"]!);
 
-        Assert.Equal(0, (await Verdict("DeleteERLine", new { ERDetailsID = (long)lines[0]!["ERDetailsID"]!, ExpenseRequestID = er, LoggedInUserID = employee })).Status);
+        Assert.Equal(0, (await Api.PostVerdict("HR", "DeleteERLine", new { ERDetailsID = (long)lines[0]!["ERDetailsID"]!, ExpenseRequestID = er, LoggedInUserID = employee })).Status);
         Assert.Single((await Api.Post("HR", "GetERLines", new { ExpenseRequestID = er, LoggedInUserID = employee })).Rows);
         Assert.Equal(80.5m, (decimal)(await Api.Post("HR", "GetExpenseRequests", new { ExpenseRequestID = er, LoggedInUserID = employee })).Rows[0]!["TotalExpense"]!);
     }

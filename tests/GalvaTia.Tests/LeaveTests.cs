@@ -8,8 +8,6 @@ public class LeaveTests
 {
     const int CompOff = 3, Leave = 4, Approved = 3, Rejected = 4, Cancelled = 5;
 
-    static async Task<int> Status(string operation, object body) => (int)(await Api.Post("HR", operation, body)).Rows[0]!["Status"]!;
-
     static async Task<decimal> Balance(string user, string type, string? asOn = null)
     {
         var rows = (await Api.Post("HR", "GetLeaveBalances", asOn == null ? new { EmpUserID = user, LoggedInUserID = user } : (object)new { EmpUserID = user, LoggedInUserID = user, LRDate = asOn })).Rows;
@@ -28,8 +26,8 @@ public class LeaveTests
         int full = await Save(9), half = await Save(5), cancelled = await Save(8);
 
         foreach (var id in new[] { full, half, cancelled })
-            Assert.Equal(0, await Status("SubmitCompOffRequest", new { CompOffRequestID = id, LoggedInUserID = employee }));
-        Assert.Equal(0, await Status("CancelCompOffRequest", new { CompOffRequestID = cancelled, LoggedInUserID = employee }));
+            Assert.Equal(0, (await Api.PostVerdict("HR", "SubmitCompOffRequest", new { CompOffRequestID = id, LoggedInUserID = employee })).Status);
+        Assert.Equal(0, (await Api.PostVerdict("HR", "CancelCompOffRequest", new { CompOffRequestID = cancelled, LoggedInUserID = employee })).Status);
         var pending = (await Api.Post("HR", "GetCompOffRequestsForApproval", new { LoggedInUserID = approver })).Rows.Select(r => (int)r!["CompOffRequestID"]!).ToList();
         Assert.True(pending.Contains(full) && pending.Contains(half) && !pending.Contains(cancelled));
 
@@ -50,7 +48,7 @@ public class LeaveTests
         Assert.Equal(new[] { 5m, -1.5m }, trans.Select(r => (decimal)r!["Days"]!));
         Assert.Equal(3.5m, await Balance(user, "CL"));
 
-        Assert.Equal(0, await Status("DeleteLeaveTrans", new { LeaveTransID = (int)trans[1]!["LeaveTransID"]!, LoggedInUserID = "admin" }));
+        Assert.Equal(0, (await Api.PostVerdict("HR", "DeleteLeaveTrans", new { LeaveTransID = (int)trans[1]!["LeaveTransID"]!, LoggedInUserID = "admin" })).Status);
         Assert.Single((await Api.Post("HR", "GetLeaveTrans", new { EmpID = user, LoggedInUserID = "admin" })).Rows);
     }
 
@@ -109,7 +107,7 @@ public class LeaveTests
         Assert.Equal(2, (await Api.Post("HR", "GetLRLines", new { LeaveRequestID = approved, LoggedInUserID = employee })).Rows.Count);
 
         foreach (var id in new[] { approved, rejected })
-            Assert.Equal(0, await Status("SubmitLeaveRequest", new { LeaveRequestID = id, LoggedInUserID = employee }));
+            Assert.Equal(0, (await Api.PostVerdict("HR", "SubmitLeaveRequest", new { LeaveRequestID = id, LoggedInUserID = employee })).Status);
         var pending = (await Api.Post("HR", "GetLeaveRequestsForApproval", new { LoggedInUserID = approver })).Rows.Select(r => (int)r!["LeaveRequestID"]!).ToList();
         Assert.True(pending.Contains(approved) && pending.Contains(rejected));
         Assert.Equal(0, (await Api.Post("HR", "ApproveRejectLeaveRequestNew", new { LeaveRequestID = approved, LoggedInUserID = approver, LRStatus = Approved })).Status);
@@ -119,7 +117,7 @@ public class LeaveTests
 
         var mine = (await Api.Post("HR", "GetLeaveRequests", new { LoggedInUserID = employee })).Rows;
         Assert.Equal("Release week", (string?)mine.Single(r => (int)r!["LeaveRequestID"]! == rejected)!["RejectionRemarks"]);
-        Assert.Equal(0, await Status("CancelLeaveRequest", new { LeaveRequestID = approved, LoggedInUserID = employee }));
+        Assert.Equal(0, (await Api.PostVerdict("HR", "CancelLeaveRequest", new { LeaveRequestID = approved, LoggedInUserID = employee })).Status);
         Assert.Equal(5m, await Balance(employee, "CL"));
     }
 
@@ -148,7 +146,7 @@ public class LeaveTests
         Assert.Equal(new[] { "CL", "SL" }, lines.Where(r => r!["LeaveTypeCode"] != null).Select(r => (string?)r!["LeaveTypeCode"]));
 
         long slLine = (long)lines.Single(r => (string?)r!["LeaveTypeCode"] == "SL")!["LRDetailsID"]!;
-        Assert.Equal(0, await Status("DeleteLRLine", new { LRDetailsID = slLine, LeaveRequestID = lr, LoggedInUserID = user }));
+        Assert.Equal(0, (await Api.PostVerdict("HR", "DeleteLRLine", new { LRDetailsID = slLine, LeaveRequestID = lr, LoggedInUserID = user })).Status);
         Assert.DoesNotContain((await Api.Post("HR", "GetLRLines", new { LeaveRequestID = lr, LoggedInUserID = user })).Rows, r => (string?)r!["LeaveTypeCode"] == "SL");
     }
 

@@ -98,10 +98,9 @@ public class TicketTests
         await Api.Post("Tickets", "PostResolutionComments", new { TicketID = ticket, Comments = "Works now", LoggedInUserID = "admin" });
         await Api.Post("Tickets", "CloseTicket", new { TicketID = ticket, LoggedInUserID = "admin" });
         Assert.Equal(Closed, (int)(await Ticket(ticket))["TicketStatusID"]!);
-        var reopen = await Api.Post("Tickets", "ReopenTicket", new { TicketID = ticket, ReasonForReopen = "Broke again", LoggedInUserID = "admin" });
-        Assert.Equal(0, (int)reopen.Rows[0]!["Status"]!);
+        Assert.Equal(0, (await Api.PostVerdict("Tickets", "ReopenTicket", new { TicketID = ticket, ReasonForReopen = "Broke again", LoggedInUserID = "admin" })).Status);
         Assert.Equal(Reopened, (int)(await Ticket(ticket))["TicketStatusID"]!);
-        Assert.NotEqual(0, (int)(await Api.Post("Tickets", "ReopenTicket", new { TicketID = ticket, ReasonForReopen = "Again", LoggedInUserID = "admin" })).Rows[0]!["Status"]!);
+        Assert.NotEqual(0, (await Api.PostVerdict("Tickets", "ReopenTicket", new { TicketID = ticket, ReasonForReopen = "Again", LoggedInUserID = "admin" })).Status);
 
         var updates = (await Api.Post("Tickets", "GetTicketUpdates", new { TicketID = ticket })).Rows;
         Assert.Equal(new[] { "Ticket raised.", "Ticket resolved.", "Works now", "Ticket closed.", "Ticket reopened." }, updates.Select(r => (string?)r!["Comments"]));

@@ -45,7 +45,7 @@ public class TimesheetTests
         await Api.Post("Timesheets", "BookTimesheets", new[] { Line(ticket, user, "03/03/2026", 2.5m, ids[1]) });
         var march3 = (await Api.Post("Timesheets", "GetTimesheetsByUserID", new { LoggedInUserID = user, StartDate = "03/03/2026", EndDate = "03/03/2026" })).Rows;
         Assert.Equal(2.5m, (decimal)Assert.Single(march3)!["Hours"]!);
-        Assert.Equal(0, (int)(await Api.Post("Timesheets", "DeleteTS", new { TimesheetID = ids[0], LoggedInUserID = user })).Rows[0]!["Status"]!);
+        Assert.Equal(0, (await Api.PostVerdict("Timesheets", "DeleteTS", new { TimesheetID = ids[0], LoggedInUserID = user })).Status);
         Assert.Equal(2, (await Api.Post("Timesheets", "GetTimesheetsByUserID", new { LoggedInUserID = user })).Rows.Count);
     }
 
