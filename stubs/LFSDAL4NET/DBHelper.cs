@@ -65,12 +65,11 @@ namespace LFSDAL4NET
                 {
                     command.CommandText = commandText;
                     command.CommandType = commandType;
-                    var given = new Dictionary<string, DBParameter>(StringComparer.OrdinalIgnoreCase);
-                    foreach (DBParameter p in parameters)
-                        given[p.Name.TrimStart('@')] = p;
-
                     if (commandType == CommandType.StoredProcedure && command is MySqlCommand mySqlCommand)
                     {
+                        var given = new Dictionary<string, DBParameter>(StringComparer.OrdinalIgnoreCase);
+                        foreach (DBParameter p in parameters)
+                            given[p.Name.TrimStart('@')] = p;
                         MySqlCommandBuilder.DeriveParameters(mySqlCommand);
                         foreach (DbParameter declared in command.Parameters)
                         {
