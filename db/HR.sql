@@ -420,7 +420,7 @@ proc: BEGIN
     VALUES (CURDATE(), Type, EmpUserID, 0, LoggedInUserID, NOW());
     SET LeaveTransID = LAST_INSERT_ID();
   END IF;
-  UPDATE LeaveTransaction t SET t.`Date` = IFNULL(`Date`, CURDATE()), t.LeaveTypeCode = Type, t.EmpUserID = EmpUserID,
+  UPDATE LeaveTransaction t SET t.`Date` = IF(`Date` >= '1900-01-01', `Date`, CURDATE()), t.LeaveTypeCode = Type, t.EmpUserID = EmpUserID,
     t.Days = Days, t.Description = Description, t.AdjustInSalary = AdjustInSalary
   WHERE t.LeaveTransID = LeaveTransID;
   SELECT LeaveTransID;

@@ -89,17 +89,13 @@ namespace LFSDAL4NET
                         }
                     }
 
+                    // A data adapter fills one table per result set, named Table, Table1, Table2, ..., and keeps
+                    // every row: it takes no primary key from the result's schema.
                     DataSet ds = new DataSet();
-                    using (DbDataReader reader = command.ExecuteReader())
+                    using (DbDataAdapter adapter = _factory.CreateDataAdapter())
                     {
-                        // DataTable.Load moves the reader to the next result set, and closes it after the last.
-                        // The tables are named as a DataAdapter names them: Table, Table1, Table2, ...
-                        while (!reader.IsClosed)
-                        {
-                            DataTable table = new DataTable(ds.Tables.Count == 0 ? "Table" : "Table" + ds.Tables.Count);
-                            table.Load(reader);
-                            ds.Tables.Add(table);
-                        }
+                        adapter.SelectCommand = command;
+                        adapter.Fill(ds);
                     }
                     return ds;
                 }

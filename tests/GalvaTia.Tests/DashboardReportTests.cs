@@ -91,7 +91,8 @@ public class DashboardReportTests(ReportData d) : IClassFixture<ReportData>
     {
         var summary = Assert.Single(await Api.PostReport("Tickets", "GetReportAMCSummary", new { CustomerAMCID = d.AMC, FromDt = "01/01/2026", ToDt = "31/12/2026" }))!;
         Assert.Equal((100m, 7m, 93m), ((decimal)summary["PurchasedHours"]!, (decimal)summary["UsedHours"]!, (decimal)summary["BalanceHours"]!));
-        Assert.Equal(100m, (decimal)Assert.Single(await Api.PostReport("Tickets", "GetReportAMCDetails", new { CustomerAMCID = d.AMC }))!["PurHours"]!);
+        await Api.Post("MemberData", "SaveAMCLine", new[] { new { CustAMCID = d.AMC, AMCLineDate = "01/07/2026", PurHours = 20m, PurDays = 2.5m } });
+        Assert.Equal(new[] { 100m, 20m }, (await Api.PostReport("Tickets", "GetReportAMCDetails", new { CustomerAMCID = d.AMC })).Select(r => (decimal)r!["PurHours"]!));
         var months = await Api.PostReport("Tickets", "GetCustomerAMCMonthlySummary", new { CustomerAMCID = d.AMC, AMCProjectID = d.Project });
         Assert.Equal(7m, (decimal)months.Single(r => (string?)r!["ForMonth"] == "03/2026")!["UsedHours"]!);
     }

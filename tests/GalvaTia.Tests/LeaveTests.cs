@@ -44,12 +44,14 @@ public class LeaveTests
         var (_, user) = await MemberTests.NewEmployeeUser();
         await Credit(user, "CL", 5m);
         await Credit(user, "CL", -1.5m, "10/02/2026");
+        Assert.Equal(0, (await Api.Post("HR", "SaveLeaveTrans", new { EmpID = user, LeaveTypeCode = "CL", Days = 1m, Description = "Undated", LoggedInUserID = "admin" })).Status);
         var trans = (await Api.Post("HR", "GetLeaveTrans", new { EmpID = user, LeaveTypeCode = "CL", LoggedInUserID = "admin" })).Rows;
-        Assert.Equal(new[] { 5m, -1.5m }, trans.Select(r => (decimal)r!["Days"]!));
-        Assert.Equal(3.5m, await Balance(user, "CL"));
+        Assert.Equal(new[] { 5m, -1.5m, 1m }, trans.Select(r => (decimal)r!["Days"]!));
+        Assert.Equal(DateTime.Today.ToString("dd-MM-yyyy 00:00:00"), (string?)trans[2]!["Date"]);
+        Assert.Equal(4.5m, await Balance(user, "CL"));
 
         Assert.Equal(0, (await Api.PostVerdict("HR", "DeleteLeaveTrans", new { LeaveTransID = (int)trans[1]!["LeaveTransID"]!, LoggedInUserID = "admin" })).Status);
-        Assert.Single((await Api.Post("HR", "GetLeaveTrans", new { EmpID = user, LoggedInUserID = "admin" })).Rows);
+        Assert.Equal(2, (await Api.Post("HR", "GetLeaveTrans", new { EmpID = user, LoggedInUserID = "admin" })).Rows.Count);
     }
 
     [Fact]
