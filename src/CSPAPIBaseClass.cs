@@ -79,7 +79,7 @@ namespace GalvaTia
         /// <returns></returns>
         protected Stream GetStreamFromString(string input)
         {
-            byte[] byteArray = Encoding.ASCII.GetBytes(input);
+            byte[] byteArray = Encoding.UTF8.GetBytes(input);
             return new MemoryStream(byteArray);
         }
 

@@ -18,7 +18,7 @@ namespace GalvaTia
         /// </summary>
         public Currencies()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+            objLogger = log4net.LogManager.GetLogger(typeof(Currencies));
             _DBHelper = new DBHelper(ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -40,7 +40,7 @@ namespace GalvaTia
 
                 if (String.IsNullOrEmpty(msg))
                 {
-                    msg = "0";
+                    msg = "{}";
                 }
 
                 Currency currDetails = JsonConvert.DeserializeObject<Currency>(msg);
@@ -146,6 +146,9 @@ namespace GalvaTia
             {
 
                 objLogger.Error("SaveCurrency Error for: " + Code + " by:" + UserID, ex);
+                obj.Data = "";
+                obj.Status = -1;
+                obj.ErrMsg = ex.Message;
             }
             
             JSON = JsonConvert.SerializeObject(obj);
@@ -202,6 +205,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteCurrency Error for Code: " + CurrencyCode + " by: " + LoggedInUserID, ex);
+                obj.Data = "";
+                obj.Status = -1;
+                obj.ErrMsg = ex.Message;
             }
 
             JSON = JsonConvert.SerializeObject(obj);

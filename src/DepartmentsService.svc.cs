@@ -17,7 +17,7 @@ namespace GalvaTia
         /// </summary>
         public Departments()
         {
-             objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+             objLogger = log4net.LogManager.GetLogger(typeof(Departments));
             _DBHelper = new DBHelper(ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -39,7 +39,7 @@ namespace GalvaTia
                 
                 if (String.IsNullOrEmpty(msg))
                 {
-                    msg = "0";
+                    msg = "{}";
                 }
 
                 Department department = JsonConvert.DeserializeObject<Department>(msg);
@@ -121,6 +121,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveDepartment Error", ex);
+                obj.Data = "";
+                obj.Status = -1;
+                obj.ErrMsg = ex.Message;
             }
             
             JSON = JsonConvert.SerializeObject(obj);
@@ -176,6 +179,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteDepartment Error", ex);
+                obj.Data = "";
+                obj.Status = -1;
+                obj.ErrMsg = ex.Message;
             }
             
             JSON = JsonConvert.SerializeObject(obj);

@@ -18,7 +18,7 @@ namespace GalvaTia
         /// </summary>
         public ExpenseTypes()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+            objLogger = log4net.LogManager.GetLogger(typeof(ExpenseTypes));
             _DBHelper = new DBHelper(ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -40,7 +40,7 @@ namespace GalvaTia
 
                 if (String.IsNullOrEmpty(msg))
                 {
-                    msg = "0";
+                    msg = "{}";
                 }
 
                 ExpenseType ETDetails = JsonConvert.DeserializeObject<ExpenseType>(msg);
@@ -131,6 +131,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                objLogger.Error("SaveExpenseType Error for: " + Code + " by:" + UserID, ex);
+               obj.Data = "";
+               obj.Status = -1;
+               obj.ErrMsg = ex.Message;
             }
 
             JSON = JsonConvert.SerializeObject(obj);
@@ -189,6 +192,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteExpenseType Error for Code: " + ExpenseTypeCode + " by: " + LoggedInUserID, ex);
+                obj.Data = "";
+                obj.Status = -1;
+                obj.ErrMsg = ex.Message;
             }
 
             JSON = JsonConvert.SerializeObject(obj);

@@ -26,7 +26,7 @@ namespace GalvaTia
 
         public Modules()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+            objLogger = log4net.LogManager.GetLogger(typeof(Modules));
             // Reads the "sqlCon" connection string once per instance; a missing entry fails here,
             // in the constructor, before any call is made.
             _DBHelper = new LFSDAL4NET.DBHelper(ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
@@ -49,7 +49,7 @@ namespace GalvaTia
                 string ModStr = GetStringFromStream(id);
                 // Replaces an empty body before deserializing it.
                 if (string.IsNullOrEmpty(ModStr))
-                    ModStr = "0";
+                    ModStr = "{}";
 
                 Module md = JsonConvert.DeserializeObject<Module>(ModStr);
                 // Guards against a null result from deserializing the body, leaving ModID at 0.

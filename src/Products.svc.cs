@@ -13,7 +13,7 @@ namespace GalvaTia
         private DBHelper _DBHelper = null;
         public Products()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+            objLogger = log4net.LogManager.GetLogger(typeof(Products));
             _DBHelper = new DBHelper(System.Configuration.ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -26,7 +26,7 @@ namespace GalvaTia
                 int ProductID = 0;
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 Product objProd = Newtonsoft.Json.JsonConvert.DeserializeObject<Product>(jsondetails);
                 if (objProd != null)
@@ -106,6 +106,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveProduct Error for:" + ProductName, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);
 
@@ -153,6 +156,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteProduct Error for ID:" + ProductID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);

@@ -470,6 +470,7 @@ namespace GalvaTia
         /// class or a serializer.
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
+        [Newtonsoft.Json.JsonPropertyAttribute()]
         public string UserID
         {
             get

@@ -13,7 +13,7 @@ namespace GalvaTia
         private DBHelper _DBHelper = null;
         public Submodules()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+            objLogger = log4net.LogManager.GetLogger(typeof(Submodules));
             _DBHelper = new DBHelper(System.Configuration.ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -26,7 +26,7 @@ namespace GalvaTia
                 int SubModuleID = 0;
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 SubModule objProduct = Newtonsoft.Json.JsonConvert.DeserializeObject<SubModule>(jsondetails);
                 if (objProduct != null)
@@ -105,6 +105,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveSubModule Error for:" + SubModuleName, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);
 
@@ -152,6 +155,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteSubModule Error for ID: " + SubModuleID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);

@@ -19,9 +19,10 @@ public static class Api
         BaseAddress = new Uri(Environment.GetEnvironmentVariable("GALVATIA_URL") ?? "http://127.0.0.1:8080/"),
     };
 
+    /// <summary>Posts body as JSON; a string body is posted as it is (e.g. an empty body).</summary>
     public static async Task<Reply> Post(string service, string operation, object body)
     {
-        var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
+        var content = new StringContent(body as string ?? JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
         using var response = await Client.PostAsync($"{service}.svc/{operation}", content);
         response.EnsureSuccessStatusCode();
         var reply = JsonNode.Parse(await response.Content.ReadAsStringAsync())!;
@@ -44,6 +45,16 @@ public static class Api
         using var response = await Client.PostAsync($"{service}.svc/{operation}", content);
         response.EnsureSuccessStatusCode();
         return (JsonArray)JsonNode.Parse(await response.Content.ReadAsStringAsync())!;
+    }
+
+    /// <summary>A text longer than any name, code or user column: the database refuses it.</summary>
+    public static readonly string TooLong = new('x', 300);
+
+    /// <summary>A failure answers Status -1 with the reason, not a reply that looks like success.</summary>
+    public static void Failed(Reply r)
+    {
+        Xunit.Assert.Equal(-1, r.Status);
+        Xunit.Assert.False(string.IsNullOrEmpty(r.ErrMsg));
     }
 
     /// <summary>A short text that no other test run uses, for codes and names.</summary>
