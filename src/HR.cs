@@ -19,7 +19,7 @@ namespace GalvaTia
 
         public HR()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(Timesheets));
+            objLogger = log4net.LogManager.GetLogger(typeof(HR));
             _DBHelper = new LFSDAL4NET.DBHelper(System.Configuration.ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -36,7 +36,7 @@ namespace GalvaTia
                 int ApprovalProcessID = 0;                
 
                 string reqData = GetStringFromStream(id);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 ApprovalConfig req = JsonConvert.DeserializeObject<ApprovalConfig>(reqData);
 
@@ -122,6 +122,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveApprovalConfiguration failed for ApprovalProcessID:" + ApprovalProcessID.ToString() + " OD-Date:" + UserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -144,7 +147,7 @@ namespace GalvaTia
                 string ProjectID = "";
 
                 string reqData = GetStringFromStream(TRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 TravelRequest req = JsonConvert.DeserializeObject<TravelRequest>(reqData);
 
@@ -196,7 +199,7 @@ namespace GalvaTia
                 int TRStatus = 0;
 
                 string reqData = GetStringFromStream(TRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 TravelRequest req = JsonConvert.DeserializeObject<TravelRequest>(reqData);
                 
@@ -249,7 +252,7 @@ namespace GalvaTia
                 string ProjectID = "";
 
                 string reqData = GetStringFromStream(TRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 TravelRequest req = JsonConvert.DeserializeObject<TravelRequest>(reqData);
 
@@ -389,6 +392,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveTravelRequest error by EmpID:"+ UserID + " TRID:" + TRID.ToString() + " ProjectID:" + ProjectID + " TotalCost:" + TotalCost.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -439,6 +445,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SubmitTravelRequest error by - " + UserID + " for ID: " + TRID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -488,6 +497,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("CancelTravelRequest error by - " + UserID + " for ID: " + TRID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -542,6 +554,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("ApproveRejectTravelRequest error by - " + UserID + " for ID: " + TRID.ToString()+" Status:"+TRStatus.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -565,7 +580,7 @@ namespace GalvaTia
                 int ERID = 0;                
 
                 string reqData = GetStringFromStream(TRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 ExpenseRequest req = JsonConvert.DeserializeObject<ExpenseRequest>(reqData);
 
@@ -655,6 +670,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveExpenseRequest error by EmpID:" + UserID + " ERID:" + ERID.ToString() + " ERDate:" + ERDate.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -674,7 +692,7 @@ namespace GalvaTia
                 int ERStatus = 0;
 
                 string reqData = GetStringFromStream(ERData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 ExpenseRequest req = JsonConvert.DeserializeObject<ExpenseRequest>(reqData);
 
@@ -724,7 +742,7 @@ namespace GalvaTia
             try
             {
                 string reqData = GetStringFromStream(ERData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 ExpenseRequest req = JsonConvert.DeserializeObject<ExpenseRequest>(reqData);
 
@@ -772,7 +790,7 @@ namespace GalvaTia
             try
             {                
                 string reqData = GetStringFromStream(ERData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 ExpenseType req = JsonConvert.DeserializeObject<ExpenseType>(reqData);
 
@@ -824,7 +842,7 @@ namespace GalvaTia
                 int ERID = 0;
 
                 string reqData = GetStringFromStream(ERData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 ExpenseRequestLine req = JsonConvert.DeserializeObject<ExpenseRequestLine>(reqData);
 
@@ -961,6 +979,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveERLine Error for ExpenseRequestID:" + ERID.ToString() + " ERDetailsID: " + ERDetailsID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1021,6 +1042,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteERLine Error for ERID:" + ERID.ToString() + " - ERDetailsID: " + ERDetailsID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1057,6 +1081,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("CheckAddExpReqValidation error by UserID:" + UserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             data = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(data);
@@ -1105,6 +1132,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SubmitExpenseRequest error by - " + UserID + " for ID: " + ERID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1168,6 +1198,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("ApproveRejectExpenseRequest error by - " + UserID + " for ERID: " + ERID.ToString() + " Status:" + ERStatus.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1218,6 +1251,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("CancelExpenseRequest error by - " + UserID + " for ID: " + ERID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1238,7 +1274,7 @@ namespace GalvaTia
                 string Type = "";
 
                 string reqData = GetStringFromStream(AEData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 AdvanceExpenseTransaction req = JsonConvert.DeserializeObject<AdvanceExpenseTransaction>(reqData);
 
@@ -1344,6 +1380,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveAdvExpTrans error by EmpID:" + UserID + " TransID:" + AETransID.ToString() + " EmpID:" + EmpUserID + " Amount:" + Amount.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1367,7 +1406,7 @@ namespace GalvaTia
                 int COID = 0;
 
                 string reqData = GetStringFromStream(COData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 CompOffRequest req = JsonConvert.DeserializeObject<CompOffRequest>(reqData);
 
@@ -1416,7 +1455,7 @@ namespace GalvaTia
                 int COStatus = 0;
 
                 string reqData = GetStringFromStream(COData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 CompOffRequest req = JsonConvert.DeserializeObject<CompOffRequest>(reqData);
 
@@ -1516,6 +1555,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveCompOffRequest error by EmpID:" + UserID + " COID:" + COID.ToString() + " CODate:" + Date.ToString() + " HoursWorked:" + HoursWorked.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1565,6 +1607,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SubmitCompOffRequest error by - " + UserID + " for ID: " + COID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1614,6 +1659,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("CancelCompOffRequest error by - " + UserID + " for ID: " + COID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1668,6 +1716,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("ApproveRejectCompOffRequest error by - " + UserID + " for ID: " + COID.ToString() + " Status:" + COStatus.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1690,7 +1741,7 @@ namespace GalvaTia
                 string LeaveType = "";
 
                 string reqData = GetStringFromStream(LCData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 LeaveTransaction req = JsonConvert.DeserializeObject<LeaveTransaction>(reqData);
 
@@ -1796,6 +1847,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveLeaveTrans error by EmpID:" + UserID + " TransID:" + LeaveTransID.ToString() + " EmpID:" + EmpUserID + " Days:" + Days.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1860,7 +1914,10 @@ namespace GalvaTia
             }
             catch (Exception ex)
             {
-                objLogger.Info("GenerateLeaves error by:" + UserID + " FromDate:" + FromDate.ToString() + " ToDate:" + ToDate.ToString() + " for EmpID:" + EmpIDs + " Type:" + LeaveType, ex);
+                objLogger.Error("GenerateLeaves error by:" + UserID + " FromDate:" + FromDate.ToString() + " ToDate:" + ToDate.ToString() + " for EmpID:" + EmpIDs + " Type:" + LeaveType, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1910,6 +1967,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteLeaveTrans Error by:" + UserID + " for TransID:" + LeaveTransID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -1928,7 +1988,7 @@ namespace GalvaTia
                 int LRID = 0;
 
                 string reqData = GetStringFromStream(LRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 LeaveRequest req = JsonConvert.DeserializeObject<LeaveRequest>(reqData);
 
@@ -1977,7 +2037,7 @@ namespace GalvaTia
                 int LRStatus = 0;
 
                 string reqData = GetStringFromStream(LRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 LeaveRequest req = JsonConvert.DeserializeObject<LeaveRequest>(reqData);
                 
@@ -2170,6 +2230,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveLeaveRequestNew & SaveLRLineNew Error for UserID: " + UserID + " TicketID: " + LRID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -2240,6 +2303,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SubmitLeaveRequest error by - " + UserID + " for ID: " + LRID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -2290,6 +2356,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("CancelLeaveRequest error by - " + UserID + " for ID: " + LRID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -2345,6 +2414,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("ApproveRejectLeaveRequestNew error by - " + UserID + " for LRID: " + LRID.ToString() + " Status:" + LRStatus.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -2363,7 +2435,7 @@ namespace GalvaTia
                 string LTypeCode = "";
                 
                 string LeaveData = GetStringFromStream(LTypeData);
-                if (string.IsNullOrEmpty(LeaveData)) LeaveData = "0";
+                if (string.IsNullOrEmpty(LeaveData)) LeaveData = "{}";
 
                 LeaveTypes ltypes = JsonConvert.DeserializeObject<LeaveTypes>(LeaveData);
                 
@@ -2409,7 +2481,7 @@ namespace GalvaTia
                 int LRID = 0;
                 
                 string reqData = GetStringFromStream(LRData);
-                if (string.IsNullOrEmpty(reqData)) reqData = "0";
+                if (string.IsNullOrEmpty(reqData)) reqData = "{}";
 
                 LeaveRequestLine req = JsonConvert.DeserializeObject<LeaveRequestLine>(reqData);
 
@@ -2523,6 +2595,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveLRLine Error for RequestID:" + LeaveRequestID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -2578,6 +2653,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteLRLine Error for LRID:" + LeaveRequestID.ToString() + " - LRDetailsID: " + LRDetailsID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             data = JsonConvert.SerializeObject(objReturn);
@@ -2597,7 +2675,7 @@ namespace GalvaTia
                 DateTime? AsOnDt = null;
 
                 string userDetails = GetStringFromStream(userData);
-                if (string.IsNullOrEmpty(userDetails)) userDetails = "0";
+                if (string.IsNullOrEmpty(userDetails)) userDetails = "{}";
 
                 LeaveRequest req = JsonConvert.DeserializeObject<LeaveRequest>(userDetails,
                                 new JsonConverter[] { new IsoDateTimeConverter() { DateTimeFormat = "dd/MM/yyyy", Culture = System.Globalization.CultureInfo.InvariantCulture } });
@@ -2647,7 +2725,7 @@ namespace GalvaTia
                 DateTime? AsOnDate = null;
 
                 string repDetails = GetStringFromStream(repData);
-                if (string.IsNullOrEmpty(repDetails)) repDetails = "0";
+                if (string.IsNullOrEmpty(repDetails)) repDetails = "{}";
 
                 ReportFilters req = JsonConvert.DeserializeObject<ReportFilters>(repDetails,
                                 new JsonConverter[] { new IsoDateTimeConverter() { DateTimeFormat = "dd/MM/yyyy", Culture = System.Globalization.CultureInfo.InvariantCulture } });
@@ -2692,7 +2770,7 @@ namespace GalvaTia
                 DateTime? FromDate = null;
 
                 string repDetails = GetStringFromStream(repData);
-                if (string.IsNullOrEmpty(repDetails)) repDetails = "0";
+                if (string.IsNullOrEmpty(repDetails)) repDetails = "{}";
 
                 ReportFilters req = JsonConvert.DeserializeObject<ReportFilters>(repDetails,
                                 new JsonConverter[] { new IsoDateTimeConverter() { DateTimeFormat = "dd/MM/yyyy", Culture = System.Globalization.CultureInfo.InvariantCulture } });
@@ -2739,7 +2817,7 @@ namespace GalvaTia
                 DateTime? ToDate = null;
 
                 string repDetails = GetStringFromStream(repData);
-                if (string.IsNullOrEmpty(repDetails)) repDetails = "0";
+                if (string.IsNullOrEmpty(repDetails)) repDetails = "{}";
 
                 ReportFilters req = JsonConvert.DeserializeObject<ReportFilters>(repDetails,
                                 new JsonConverter[] { new IsoDateTimeConverter() { DateTimeFormat = "dd/MM/yyyy", Culture = System.Globalization.CultureInfo.InvariantCulture } });

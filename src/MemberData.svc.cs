@@ -72,7 +72,7 @@ namespace GalvaTia
                 string strJSONString = GetStringFromStream(LoginData);
 
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Member objMember = JsonConvert.DeserializeObject<Member>(strJSONString);
                 if (objMember != null)
@@ -132,7 +132,7 @@ namespace GalvaTia
                 string strJSONString = GetStringFromStream(LoginData);
 
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Member objMember = JsonConvert.DeserializeObject<Member>(strJSONString);
                 if (objMember != null)
@@ -185,7 +185,7 @@ namespace GalvaTia
                 string strJSONString = GetStringFromStream(LoginData);
 
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Member objMember = JsonConvert.DeserializeObject<Member>(strJSONString);
                 if (objMember != null)
@@ -241,7 +241,7 @@ namespace GalvaTia
                 string strJSONString = GetStringFromStream(LoginData);
 
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Member objMember = JsonConvert.DeserializeObject<Member>(strJSONString);
                 if (objMember != null)
@@ -298,7 +298,7 @@ namespace GalvaTia
                 string strJSONString = GetStringFromStream(userData);
 
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Member objMember = JsonConvert.DeserializeObject<Member>(strJSONString);
                 if (objMember != null)
@@ -404,6 +404,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveUser Error - " + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -453,6 +456,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteUser Error for ID: " + strUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -474,7 +480,7 @@ namespace GalvaTia
 
                 string strJSONString = GetStringFromStream(roleData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Role objRole = JsonConvert.DeserializeObject<Role>(strJSONString);
                 if (objRole != null)
@@ -520,7 +526,7 @@ namespace GalvaTia
             {
                 string strJSONString = GetStringFromStream(userData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Member objMember = JsonConvert.DeserializeObject<Member>(strJSONString);
                 if (objMember != null)
@@ -565,7 +571,7 @@ namespace GalvaTia
                 int nStateID = 0;
                 string strJSONString = GetStringFromStream(stateData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 State objState = JsonConvert.DeserializeObject<State>(strJSONString);
                 if (objState != null)
@@ -606,7 +612,7 @@ namespace GalvaTia
                 int nCountryID = 0;
                 string strJSONString = GetStringFromStream(countryData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 State objState = JsonConvert.DeserializeObject<State>(strJSONString);
                 if (objState != null)
@@ -652,7 +658,7 @@ namespace GalvaTia
                 string strCustID = "";
                 string strJSONString = GetStringFromStream(custData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerDetails objCustomerDetails = JsonConvert.DeserializeObject<CustomerDetails>(strJSONString);
                 if (objCustomerDetails != null)
@@ -789,6 +795,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveCustomer Error", ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -837,6 +846,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteCustomer Error for ID:" + strCustID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -858,7 +870,7 @@ namespace GalvaTia
             {
                 string strJSONString = GetStringFromStream(custData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerDetails objCustomerDetails = JsonConvert.DeserializeObject<CustomerDetails>(strJSONString);
                 if (objCustomerDetails != null)
@@ -905,7 +917,7 @@ namespace GalvaTia
             {
                 string strJSONString = GetStringFromStream(custData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerDetails objCustomerDetails = JsonConvert.DeserializeObject<CustomerDetails>(strJSONString);
                 if (objCustomerDetails != null)
@@ -1002,6 +1014,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveCustomerContact Error for CustID:" + strCustID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -1022,7 +1037,7 @@ namespace GalvaTia
                 string strCustID = "";
                 string strJSONString = GetStringFromStream(custData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerDetails objCustomerDetails = JsonConvert.DeserializeObject<CustomerDetails>(strJSONString);
                 if (objCustomerDetails != null)
@@ -1068,7 +1083,7 @@ namespace GalvaTia
                 string strCustID = "";
                 string strJSONString = GetStringFromStream(custData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerDetails objCustomerDetails = JsonConvert.DeserializeObject<CustomerDetails>(strJSONString);
                 if (objCustomerDetails != null)
@@ -1116,7 +1131,7 @@ namespace GalvaTia
                 string strCustID = "";
                 string strJSONString = GetStringFromStream(projData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Project objProjectDetails = JsonConvert.DeserializeObject<Project>(strJSONString);
                 if (objProjectDetails != null)
@@ -1194,6 +1209,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteCustomerContact Error for ID:" + nUserID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -1214,7 +1232,7 @@ namespace GalvaTia
                 string strEmpID = "";
                 string strJSONString = GetStringFromStream(empData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 EmployeeDetails objEmpDetails = JsonConvert.DeserializeObject<EmployeeDetails>(strJSONString);
                 if (objEmpDetails != null)
@@ -1521,6 +1539,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveEmployee Error - FirstName" + strFName, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -1569,6 +1590,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteEmployee Error for ID: " + strEmpID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -1589,7 +1613,7 @@ namespace GalvaTia
             {
                 string strJSONString = GetStringFromStream(empData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 EmployeeDetails objEmpDetails = JsonConvert.DeserializeObject<EmployeeDetails>(strJSONString);
                 if (objEmpDetails != null)
@@ -1655,7 +1679,7 @@ namespace GalvaTia
                 string strFileContentType = "";
                 byte[] bFileData;
 
-                strFileExtension = strFileName.Substring(strFileName.LastIndexOf("."));
+                strFileExtension = strFileName.LastIndexOf(".") >= 0 ? strFileName.Substring(strFileName.LastIndexOf(".")) : "";
 
                 switch (strFileExtension.ToLower())
                 {
@@ -1691,6 +1715,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveEmpPhoto Error", ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -1712,7 +1739,7 @@ namespace GalvaTia
                 string strEmpID = "";
                 string strJSONString = GetStringFromStream(empFileData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 EmployeeDetails objEmp = JsonConvert.DeserializeObject<EmployeeDetails>(strJSONString);
                 if (objEmp != null)
@@ -1758,7 +1785,7 @@ namespace GalvaTia
                 long nTicketID = 0;
                 string strJSONString = GetStringFromStream(empData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 EmployeeDetails objEmpDetails = JsonConvert.DeserializeObject<EmployeeDetails>(strJSONString);
                 if (objEmpDetails != null)
@@ -1806,7 +1833,7 @@ namespace GalvaTia
                 string strEmpID = "";
                 string strJSONString = GetStringFromStream(empData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 EmployeeDetails objEmpDetails = JsonConvert.DeserializeObject<EmployeeDetails>(strJSONString);
                 if (objEmpDetails != null)
@@ -1853,7 +1880,7 @@ namespace GalvaTia
                 string strCustID = "";
                 string strJSONString = GetStringFromStream(custAMCData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerAMCDetails objCustAMCDet = JsonConvert.DeserializeObject<CustomerAMCDetails>(strJSONString);
                 if (objCustAMCDet != null)
@@ -1958,6 +1985,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveCustomerAMC Error by - " + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2006,6 +2036,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteCustomerAMC Error for ID: " + nCustAMCID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2059,6 +2092,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("CalculateAMCHours Error for ID: " + nCustAMCID.ToString() + " by:" + strUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2112,6 +2148,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("GetCustomerAMCMonthlySummary Error for ID: " + nCustAMCID.ToString() + " by:" + strUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2132,7 +2171,7 @@ namespace GalvaTia
                 int nCustAMCID = 0;
                 string strJSONString = GetStringFromStream(custAMCData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerAMCLines objCustALines = JsonConvert.DeserializeObject<CustomerAMCLines>(strJSONString);
                 if (objCustALines != null)
@@ -2260,6 +2299,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveAMCLine Error for AMCID:" + nCustAMCID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2318,6 +2360,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteCustomerAMCLine Error for CustAMCID:" + nCustAMCID.ToString() + " - AMCLineDate: " + dtLineDate.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2366,6 +2411,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("ActivateCustomerAMC Error for ID: " + nCustAMCID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2387,7 +2435,7 @@ namespace GalvaTia
                 string strCustID = "";
                 string strJSONString = GetStringFromStream(custBREPData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 CustomerBREPDetails objCustBREP = JsonConvert.DeserializeObject<CustomerBREPDetails>(strJSONString);
                 if (objCustBREP != null)
@@ -2487,6 +2535,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveCustomerBREP Error by: " + strCreatedBy, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2535,6 +2586,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteCustomerBREP Error for ID:" + nCustBRPID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2555,7 +2609,7 @@ namespace GalvaTia
             {
                 string strJSONString = GetStringFromStream(userData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Settings objSettings = JsonConvert.DeserializeObject<Settings>(strJSONString);
                 if (objSettings != null)
@@ -2670,6 +2724,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveConfigSettings Error by: " + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2745,6 +2802,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveAppSettings Error by: " + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2802,6 +2862,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SavePeriodLockSettings Error by: " + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2822,7 +2885,7 @@ namespace GalvaTia
                 int nGradeID = 0;
                 string strJSONString = GetStringFromStream(gradeData);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 Grades objGrade = JsonConvert.DeserializeObject<Grades>(strJSONString);
                 if (objGrade != null)
@@ -2912,6 +2975,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveGrade Error for GradeID:" + nGradeID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2961,6 +3027,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteGrade Error for GradeID:" + nGradeID.ToString(), ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -2982,7 +3051,7 @@ namespace GalvaTia
                 string strEmpID = "";
                 string strJSONString = GetStringFromStream(id);
                 if (string.IsNullOrEmpty(strJSONString))
-                    strJSONString = "0";
+                    strJSONString = "{}";
 
                 EmployeeGrading objEmpGrade = JsonConvert.DeserializeObject<EmployeeGrading>(strJSONString);
                 if (objEmpGrade != null)
@@ -3091,6 +3160,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveEmpGrading Error for EmpID:" + strEmpID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);
@@ -3148,6 +3220,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteEmpGrading Error for EmpID:" + strEmpID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             sJSONString = JsonConvert.SerializeObject(objReturn);

@@ -32,6 +32,7 @@ public class AMCTests
         Assert.Equal((9, 2, "01-01-2026 00:00:00"), ((int)one["WorkingHoursPerDay"]!, (int)one["AMCType"]!, (string?)one["AMCStartDate"]));
         Assert.Equal(new[] { a, b }.Select(i => i.ToString()), Column(await Api.Post("MemberData", "GetCustomerAMC", new { CustomerID = customer }), "CustAMCID"));
 
+        Api.Failed(await Api.Post("MemberData", "SaveCustomerAMC", new { RecMode = "I", CustAMCID = 0, CustomerID = Api.TooLong, ProjectID = project, AMCStartDate = "01/01/2026", CreatedBy = "admin" }));
         await Api.Post("MemberData", "ActivateCustomerAMC", new { CustAMCID = b });
         Assert.Equal(1, (int)(await Api.Post("MemberData", "GetCustomerAMC", new { CustAMCID = b })).Rows[0]!["IsActive"]!);
 

@@ -35,6 +35,7 @@ public class HRRequestTests
         Assert.Equal("u1,u2", (string?)all.Single(r => (int)r!["ApprovalProcessID"]! == Travel)!["FirstApproval"]);
         var one = Assert.Single((await Api.Post("HR", "GetApprovalConfig", new { ApprovalProcessID = Expense, LoggedInUserID = "admin" })).Rows)!;
         Assert.Equal(("u3", ""), ((string?)one["FirstApproval"], (string?)one["SecondApproval"]));
+        Api.Failed(await Api.Post("HR", "SaveApprovalConfig", new { ApprovalProcessID = Expense, FirstApproval = "u4", SecondApproval = "", LoggedInUserID = Api.TooLong }));
     }
 
     [Fact]
@@ -45,6 +46,7 @@ public class HRRequestTests
         await SaveTravel(employee, a, destination: "Bengaluru", total: 750m);
         var edited = await Travels(employee, a);
         Assert.Equal(("Bengaluru", 750m, "10-03-2026 00:00:00"), ((string?)edited["Destination"], (decimal)edited["TotalCost"]!, (string?)edited["FromDate"]));
+        Api.Failed(await Api.Post("HR", "SaveTravelRequest", new { TravelRequestID = a, FromDate = "2026-03-10", ToDate = "2026-03-12", Destination = "Pune", LoggedInUserID = employee, EmpUserID = employee }));
 
         foreach (var id in new[] { a, b })
             Assert.Equal(0, (await Api.PostVerdict("HR", "SubmitTravelRequest", new { TravelRequestID = id, LoggedInUserID = employee })).Status);
@@ -56,6 +58,7 @@ public class HRRequestTests
         Assert.Contains(a, pending);
         Assert.DoesNotContain(a, (await Api.Post("HR", "GetTravelRequestsForApproval", new { LoggedInUserID = employee })).Rows.Select(r => (int)r!["TravelRequestID"]!));
         Assert.NotEqual(0, (await Api.Post("HR", "ApproveRejectTravelRequest", new { TravelRequestID = a, LoggedInUserID = employee, TRStatus = Approved })).Status);
+        Api.Failed(await Api.Post("HR", "ApproveRejectTravelRequest", new { TravelRequestID = a, LoggedInUserID = Api.TooLong, TRStatus = Approved }));
 
         Assert.Equal(0, (await Api.Post("HR", "ApproveRejectTravelRequest", new { TravelRequestID = a, LoggedInUserID = approver, TRStatus = Approved })).Status);
         Assert.Equal(0, (await Api.Post("HR", "ApproveRejectTravelRequest", new { TravelRequestID = b, LoggedInUserID = approver, TRStatus = Rejected, RejectionRemarks = "Too costly" })).Status);
@@ -106,6 +109,7 @@ public class HRRequestTests
 
         var pending = (await Api.Post("HR", "GetExpenseRequestsForApproval", new { LoggedInUserID = approver })).Rows.Select(r => (int)r!["ExpenseRequestID"]!).ToList();
         Assert.True(pending.Contains(a) && pending.Contains(b));
+        Api.Failed(await Api.Post("HR", "ApproveRejectExpenseRequest", new { ExpenseRequestID = a, LoggedInUserID = Api.TooLong, ERStatus = Approved }));
         Assert.Equal(0, (await Api.Post("HR", "ApproveRejectExpenseRequest", new { ExpenseRequestID = a, LoggedInUserID = approver, ERStatus = Approved })).Status);
         Assert.Equal(0, (await Api.Post("HR", "ApproveRejectExpenseRequest", new { ExpenseRequestID = b, LoggedInUserID = approver, ERStatus = Rejected, RejectionRemarks = "No bill" })).Status);
         var mine = (await Api.Post("HR", "GetExpenseRequests", new { LoggedInUserID = employee })).Rows;
@@ -134,6 +138,7 @@ public class HRRequestTests
         Assert.Equal(0, (await Api.PostVerdict("HR", "DeleteERLine", new { ERDetailsID = (long)lines[0]!["ERDetailsID"]!, ExpenseRequestID = er, LoggedInUserID = employee })).Status);
         Assert.Single((await Api.Post("HR", "GetERLines", new { ExpenseRequestID = er, LoggedInUserID = employee })).Rows);
         Assert.Equal(80.5m, (decimal)(await Api.Post("HR", "GetExpenseRequests", new { ExpenseRequestID = er, LoggedInUserID = employee })).Rows[0]!["TotalExpense"]!);
+        Api.Failed(await Api.Post("HR", "SaveERLine", new[] { Line(er, "06/03/2026", 10m), new { ERDetailsID = 0L, ExpenseRequestID = er, Date = "07/03/2026", ExpenseTypeCode = Api.TooLong, ExpenseDetails = "Cab", Amount = 5m, EligibleAmount = 5m, Attachment = 0, LoggedInUserID = "x" } }));
     }
 
     [Fact]

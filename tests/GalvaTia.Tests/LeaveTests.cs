@@ -72,6 +72,7 @@ public class LeaveTests
         Assert.Equal(4.5m, await Balance(b, "CL"));
         Assert.Equal(0, (await Api.Post("HR", "GenerateLeaves", new { FromDate = "01/01/2026", ToDate = "31/01/2026", EmpID = new[] { a }, LeaveType = "SL", Description = "Jan", LoggedInUserID = "admin" })).Status);
         Assert.Equal(0.5m, await Balance(a, "SL"));
+        Api.Failed(await Api.Post("HR", "GenerateLeaves", new { FromDate = "01/02/2026", ToDate = "28/02/2026", LeaveType = "SL", Description = "Nobody", LoggedInUserID = "admin" }));
     }
 
     [Fact]
@@ -107,6 +108,7 @@ public class LeaveTests
         await Credit(employee, "SL", 5m);
         int approved = await SaveTwoDays(employee), rejected = await SaveTwoDays(employee);
         Assert.Equal(2, (await Api.Post("HR", "GetLRLines", new { LeaveRequestID = approved, LoggedInUserID = employee })).Rows.Count);
+        Api.Failed(await Api.Post("HR", "SaveLeaveRequestNew", new[] { Day(employee, 0, "2026-03-04", 1m) }));
 
         foreach (var id in new[] { approved, rejected })
             Assert.Equal(0, (await Api.PostVerdict("HR", "SubmitLeaveRequest", new { LeaveRequestID = id, LoggedInUserID = employee })).Status);

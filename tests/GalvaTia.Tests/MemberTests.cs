@@ -75,12 +75,14 @@ public class MemberTests
         Assert.Contains(all.Rows, r => (string?)r!["UserID"] == userB);
 
         Assert.Equal(0, (await Api.Post("MemberData", "SaveUser", new { RecMode = "U", UserID = userA, RoleID = 3, IsActive = 1, EmpDetails = new { EmployeeID = empA }, CustomerDetails = new { } })).Status);
+        Api.Failed(await Api.Post("MemberData", "SaveUser", new { RecMode = "I", UserID = Api.TooLong, UserPwd = "pw", RoleID = 4, IsActive = 1, EmpDetails = new { }, CustomerDetails = new { } }));
         var one = Assert.Single((await Api.Post("MemberData", "GetUsers", new { UserID = userA })).Rows)!;
         Assert.Equal((3, "First" + empA + " Last"), ((int)one["RoleID"]!, (string?)one["UserName"]));
         var profile = Assert.Single((await Api.Post("MemberData", "GetUserProfile", new { LoggedInUserID = userB })).Rows)!;
         Assert.Equal(empB, (string?)profile["EmployeeID"]);
 
         await Api.Post("MemberData", "DeleteUser", new { UserID = userB });
+        Api.Failed(await Api.Post("MemberData", "DeleteUser", new { UserID = Api.TooLong }));
         Assert.Empty((await Api.Post("MemberData", "GetUsers", new { UserID = userB })).Rows);
     }
 
@@ -109,6 +111,7 @@ public class MemberTests
             PrevDesignation = "Analyst", CAddress = address, PAddress = address,
         });
         Assert.Equal(0, created.Status);
+        Api.Failed(await Api.Post("MemberData", "SaveEmployee", new { RecMode = "I", EmployeeID = Api.Unique("E"), FirstName = Api.TooLong, CAddress = address, PAddress = address }));
         Assert.Equal(0, (await Api.Post("MemberData", "SaveEmployee", new
         {
             RecMode = "U", EmployeeID = emp, FirstName = "Ravi", LastName = "Shah", Designation = "Lead", IsActive = 1, PrevDesignation = "Analyst",
@@ -142,6 +145,7 @@ public class MemberTests
         var row = Assert.Single((await Api.Post("MemberData", "GetEmpPhoto", new { EmployeeID = emp })).Rows)!;
         Assert.Equal(bytes, Convert.FromBase64String((string)row["Photo"]!));
         Assert.Equal("image/jpeg", (string?)row["PhotoContentType"]);
+        Api.Failed(await Api.Post("MemberData", "SaveEmpPhoto", new { EmployeeID = emp, PhotoFileName = "face.jpg", Photo = "not base64!" }));
     }
 
     [Fact]
@@ -150,6 +154,7 @@ public class MemberTests
         Assert.Equal(0, (await Api.Post("MemberData", "SaveSettings", new { MailServer = "mail.local", MailPort = "25", MailEnableSSL = 1, CompanyName = "Acme", StateID = 1, Mobile1 = "99" })).Status);
         Assert.Equal(0, (await Api.Post("MemberData", "SaveApplicationSettings", AppSettings)).Status);
         Assert.Equal(0, (await Api.Post("MemberData", "SavePeriodLockSettings", new { AllowTimesheetForDays = 3, AllowLeaveRequestForDays = 30, PeriodLockDate = "2020-11-30" })).Status);
+        Api.Failed(await Api.Post("MemberData", "SaveSettings", new { MailServer = Api.TooLong, CompanyName = "Acme" }));
 
         var s = Assert.Single((await Api.Post("MemberData", "GetSettings", new { })).Rows)!;
         Assert.Equal(("mail.local", "Acme", 1.5m, 3, "30-11-2020 00:00:00"),
