@@ -15,7 +15,7 @@ namespace GalvaTia
         private DBHelper _DBHelper = null;
         public Projects()
         {
-            objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
+            objLogger = log4net.LogManager.GetLogger(typeof(Projects));
             _DBHelper = new DBHelper(System.Configuration.ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
@@ -28,7 +28,7 @@ namespace GalvaTia
                 string ProjectID = "";
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 Project objProduct = Newtonsoft.Json.JsonConvert.DeserializeObject<Project>(jsondetails);
                 if (objProduct != null)
@@ -75,7 +75,7 @@ namespace GalvaTia
                 string CustomerID = "";
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 Project objProject = Newtonsoft.Json.JsonConvert.DeserializeObject<Project>(jsondetails);
                 if (objProject != null)
@@ -131,7 +131,7 @@ namespace GalvaTia
                 string ProjectID = "";
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 Project objProject = Newtonsoft.Json.JsonConvert.DeserializeObject<Project>(jsondetails);
                 if (objProject != null)
@@ -181,7 +181,7 @@ namespace GalvaTia
                 string CustomerID = "";
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 Project objProject = Newtonsoft.Json.JsonConvert.DeserializeObject<Project>(jsondetails);
                 if (objProject != null)
@@ -357,6 +357,9 @@ namespace GalvaTia
            catch (Exception ex)
            {
                objLogger.Error("SaveProject Error for ProjID:" + ProjectID, ex);
+               objReturn.Data = "";
+               objReturn.Status = -1;
+               objReturn.ErrMsg = ex.Message;
            }
             
           returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);
@@ -405,6 +408,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteProject Error for ID: " + ProjectID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);
@@ -421,7 +427,7 @@ namespace GalvaTia
                 string ProjectID = "";
 
                 string jsondetails = GetStringFromStream(id);
-                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "0";
+                if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
                 BillingRatios objProduct = Newtonsoft.Json.JsonConvert.DeserializeObject<BillingRatios>(jsondetails);
                 if (objProduct != null)
@@ -510,6 +516,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveBillingHourRatio Error for ProjID:" + ProjectID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);
@@ -571,6 +580,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteBillingHourRatio Error for ProjID:" + ProjectID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             returnData = Newtonsoft.Json.JsonConvert.SerializeObject(objReturn);

@@ -46,7 +46,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticID=0;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -95,7 +95,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string ProjID = "";
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -143,7 +143,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string CustID = "";
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -196,7 +196,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticID = 0;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -251,7 +251,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticID = 0;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -306,7 +306,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticID = 0;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -362,7 +362,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticID = 0;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Ticket ticT = JsonConvert.DeserializeObject<Ticket>(srData);
             if (ticT != null)
             {
@@ -512,6 +512,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("SaveTicket Error - " + LoggedInUserID, ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -559,6 +562,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("CloseTicket error by - " + LoggedInUserID + " for ID: " + ticID.ToString(), ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -609,6 +615,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("ReopenTicket error by - " + LoggedInUserID + " for ID: " + ticID.ToString(), ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -666,6 +675,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("ResolveTicket Error for TICID:" + ticID.ToString() + " by " + LoggedInUserID, ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -697,7 +709,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticID = 0;            
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketFile ticT = JsonConvert.DeserializeObject<TicketFile>(srData);
             if (ticT != null)
             {
@@ -744,7 +756,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticFileID = 0;
             string srData = GetStringFromStream(ticFileData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketFile ticT = JsonConvert.DeserializeObject<TicketFile>(srData);
             if (ticT != null)
             {
@@ -817,8 +829,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
                     FileContentType = "image/jpeg";
                     break;
                 case ".doc":
-                case ".docx":
                     FileContentType = "application/vnd.ms-word";
+                    break;
+                case ".docx":
+                    FileContentType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
                     break;
                 case ".xls":                
                     FileContentType = "application/vnd.ms-excel";
@@ -860,6 +874,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("SaveTicket Error", ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -881,7 +898,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int ticTypeID = 0;
             string srData = GetStringFromStream(id);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketTypes ticResp = JsonConvert.DeserializeObject<TicketTypes>(srData);
             if (ticResp != null)
             {
@@ -924,7 +941,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string loggedInUserID = "";
             string srData = GetStringFromStream(ticStatusIDData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketStatus ticStatus = JsonConvert.DeserializeObject<TicketStatus>(srData);
             if (ticStatus != null)
             {
@@ -968,7 +985,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int PriID = 0;
             string srData = GetStringFromStream(id);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Priorities ticPri = JsonConvert.DeserializeObject<Priorities>(srData);
             if (ticPri != null)
             {
@@ -1010,7 +1027,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string ProjID = "";
             string srData = GetStringFromStream(id);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             Project ticPro = JsonConvert.DeserializeObject<Project>(srData);
             if (ticPro != null)
             {
@@ -1059,7 +1076,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             long ticAssgnID = 0;
             string srData = GetStringFromStream(ticAssignData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketAssignment ticT = JsonConvert.DeserializeObject<TicketAssignment>(srData);
             if (ticT != null)
             {
@@ -1167,6 +1184,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("SaveTicketAssignment Error - " + LoggedInUserID + " for TicID: " + ticID.ToString(), ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -1194,7 +1214,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
         {
             string srData = GetStringFromStream(ticUpdateData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketUpdate ticT = JsonConvert.DeserializeObject<TicketUpdate>(srData);
             if (ticT != null)
             {
@@ -1235,7 +1255,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
         {
             string srData = GetStringFromStream(ticResData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             TicketResolution ticT = JsonConvert.DeserializeObject<TicketResolution>(srData);
             if (ticT != null)
             {
@@ -1309,6 +1329,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("GetProjectsEmailsByUserID Error - " + loggedInUserID, ex);
+            jOut.Data = "";
+            jOut.Status = -1;
+            jOut.ErrMsg = ex.Message;
 
         }
 
@@ -1369,6 +1392,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("SaveResolutionComments error by - " + LoggedInUserID + " for ID: " + ticID.ToString(), ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -1415,6 +1441,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("GetResolveTicketEmails Error - " + loggedInUserID, ex);
+            jOut.Data = "";
+            jOut.Status = -1;
+            jOut.ErrMsg = ex.Message;
 
         }
 
@@ -1469,6 +1498,9 @@ public class Tickets : CSPAPIBaseClass, ITickets
         catch (Exception ex)
         {
             objLogger.Error("DeleteTicketAssignment Error - " + LoggedInUserID, ex);
+            objRet.Data = "";
+            objRet.Status = -1;
+            objRet.ErrMsg = ex.Message;
         }
 
         jsonFinalData = JsonConvert.SerializeObject(objRet);
@@ -1799,7 +1831,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             DateTime? ToDt;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -1858,7 +1890,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             DateTime? ToDt;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -1915,7 +1947,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iShowODRemarks = 0;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -1927,7 +1959,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
                 sstrForMonth = ticT.ForMonth;
                 LoggedInUserID = ticT.LoggedInUserID;
                 iShowODRemarks = ticT.ShowODRemarks;
-                if (sstrForMonth != "")
+                if (!string.IsNullOrEmpty(sstrForMonth))
                 {
                     iMonth = Convert.ToInt16(sstrForMonth.Split('/')[0]);
                     iYear = Convert.ToInt16(sstrForMonth.Split('/')[1]);
@@ -1974,7 +2006,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int custAMCID = 0;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -2035,7 +2067,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iYear = DateTime.Today.Year;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
 
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
@@ -2095,7 +2127,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int CustomerAMCID = 0;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
 
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
@@ -2144,7 +2176,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iShowODRemarks = 0;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -2156,7 +2188,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
                 sstrForMonth = ticT.ForMonth;
                 LoggedInUserID = ticT.LoggedInUserID;
                 iShowODRemarks = ticT.ShowODRemarks;
-                if (sstrForMonth != "")
+                if (!string.IsNullOrEmpty(sstrForMonth))
                 {
                     iMonth = Convert.ToInt16(sstrForMonth.Split('/')[0]);
                     iYear = Convert.ToInt16(sstrForMonth.Split('/')[1]);
@@ -2202,7 +2234,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iYear = DateTime.Today.Year;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -2213,7 +2245,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             {
                 sstrForMonth = ticT.ForMonth;
                 LoggedInUserID = ticT.LoggedInUserID;
-                if (sstrForMonth != "")
+                if (!string.IsNullOrEmpty(sstrForMonth))
                 {
                     iMonth = Convert.ToInt16(sstrForMonth.Split('/')[0]);
                     iYear = Convert.ToInt16(sstrForMonth.Split('/')[1]);
@@ -2260,7 +2292,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             DateTime? ToDt;
             string srData = GetStringFromStream(ticData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -2316,7 +2348,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int custAMCID = 0;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
                                               DateTimeFormat = "dd/MM/yyyy",Culture=CultureInfo.InvariantCulture}
@@ -2371,7 +2403,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iYear = DateTime.Today.Year;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
 
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
@@ -2435,7 +2467,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iYear = DateTime.Today.Year;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
 
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {
@@ -2496,7 +2528,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
             int iYear = DateTime.Today.Year;
             string srData = GetStringFromStream(repData);
             if (string.IsNullOrEmpty(srData))
-                srData = "0";
+                srData = "{}";
 
             ReportFilters ticT = JsonConvert.DeserializeObject<ReportFilters>(srData,
                 new JsonConverter[]{ new IsoDateTimeConverter {

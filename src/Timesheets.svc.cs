@@ -50,7 +50,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(tsData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Timesheet objTS = JsonConvert.DeserializeObject<Timesheet>(inputString, new IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture });
 
@@ -124,7 +124,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 TSInternalStatus objY = JsonConvert.DeserializeObject<TSInternalStatus>(inputString);
 
@@ -251,6 +251,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveTimesheet Error for UserID: " + loggedInUserID + " TicketID: " + intTicketID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             strData = JsonConvert.SerializeObject(objReturn);
@@ -301,6 +304,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteTimesheet Error for ID: " + intTSID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -317,7 +323,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(ticData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Ticket objTIC = JsonConvert.DeserializeObject<Ticket>(inputString);
 
@@ -366,7 +372,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(genTSData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 GenTimesheet objGenTS = JsonConvert.DeserializeObject<GenTimesheet>(inputString);
 
@@ -427,7 +433,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(tsData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Timesheet objTS = JsonConvert.DeserializeObject<Timesheet>(inputString, new IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture });
 
@@ -511,7 +517,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(tsData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Timesheet objTS = JsonConvert.DeserializeObject<Timesheet>(inputString, new IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture });
 
@@ -595,7 +601,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(tsData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Timesheet objTS = JsonConvert.DeserializeObject<Timesheet>(inputString, new IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture });
 
@@ -672,7 +678,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(tsData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Timesheet objTS = JsonConvert.DeserializeObject<Timesheet>(inputString, new IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture });
 
@@ -728,6 +734,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("GetAMCSummary Error for CustomerID: " + customerID + " by:" + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -744,7 +753,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(tsData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 GenTimesheet objTS = JsonConvert.DeserializeObject<GenTimesheet>(inputString);
 
@@ -770,7 +779,7 @@ namespace GalvaTia
                 objReturn.Status = -1;
                 objReturn.ErrMsg = ex.Message;
             }
-            strData = JsonConvert.SerializeObject(ds);
+            strData = objReturn.Status == 0 ? JsonConvert.SerializeObject(ds) : JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
         }
 
@@ -920,6 +929,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveGenTimesheets Error by UserID: " + strLoggedInUserID + " ProjectID: " + strProjectID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             strData = JsonConvert.SerializeObject(objReturn);
@@ -985,6 +997,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SubmitGenTimesheets Error by UserID: " + strLoggedInUserID + " CustomerID: " + customerID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             strData = JsonConvert.SerializeObject(objReturn);
@@ -1134,6 +1149,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SavePendingTimesheets,Details,FixedHoursDetails Error by UserID: " + strLoggedInUserID + " ProjectID: " + strProjectID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             strData = JsonConvert.SerializeObject(objReturn);
@@ -1200,6 +1218,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("ApproveGenTimesheets Error by UserID: " + strLoggedInUserID + " CustomerID: " + customerID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
 
             strData = JsonConvert.SerializeObject(objReturn);
@@ -1219,7 +1240,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(custData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 CustomerAMCDetails objCustAMC = JsonConvert.DeserializeObject<CustomerAMCDetails>(inputString);
 
@@ -1250,6 +1271,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("GetActiveAMCByCustomerID Error for CustomerID: " + customerID + " by:" + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1267,7 +1291,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(projData);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 CustomerAMCDetails objCustAMC = JsonConvert.DeserializeObject<CustomerAMCDetails>(inputString);
 
@@ -1298,6 +1322,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("GetActiveAMCByProjectID Error for ProjectID: " + customerID + " by:" + strLoggedInUserID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1346,6 +1373,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveAppTSInvoiceNo Error for: " + intGenTSId + " by: " + loggedInUserID + " InvoiceNo=" + strInvoiceNo, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1366,7 +1396,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Holiday objY = JsonConvert.DeserializeObject<Holiday>(inputString);
 
@@ -1460,6 +1490,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveHoliday Error for DayID:" + intDayID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1504,6 +1537,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteHoliday Error for DayID:" + intDayID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1546,7 +1582,7 @@ namespace GalvaTia
                 string userID = "";
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Attendance objR = JsonConvert.DeserializeObject<Attendance>(inputString);
 
@@ -1586,7 +1622,7 @@ namespace GalvaTia
                 string userID = "";
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Attendance objR = JsonConvert.DeserializeObject<Attendance>(inputString);
 
@@ -1627,7 +1663,7 @@ namespace GalvaTia
                 string empID = "";
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 OutdoorEntry objOD = JsonConvert.DeserializeObject<OutdoorEntry>(inputString);
 
@@ -1730,6 +1766,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("SaveOutdoorEntry executed for EmpID:" + strEmpID + " OD-Date:" + dODDate + " In-Time:" + dInTime, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1793,6 +1832,9 @@ namespace GalvaTia
             catch (Exception ex)
             {
                 objLogger.Error("DeleteOutdoorEntry Error for EmpID:" + strEmpID, ex);
+                objReturn.Data = "";
+                objReturn.Status = -1;
+                objReturn.ErrMsg = ex.Message;
             }
             strData = JsonConvert.SerializeObject(objReturn);
             return GetStreamFromString(strData);
@@ -1812,7 +1854,7 @@ namespace GalvaTia
 
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
-                    inputString = "0";
+                    inputString = "{}";
 
                 Birthday objBD = JsonConvert.DeserializeObject<Birthday>(inputString);
 

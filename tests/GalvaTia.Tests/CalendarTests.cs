@@ -13,6 +13,7 @@ public class CalendarTests
         foreach (var (date, type, comment) in new[] { ($"26/01/{year}", 1, "Republic Day"), ($"04/03/{year}", 0, "Working Saturday") })
             ids.Add((int)(await Api.Post("Timesheets", "SaveHoliday", new { RecMode = "InsertHoliday", DayID = 0, HolidayWeekendDate = date, DayType = type, DayComment = comment, WorkingHours = type == 0 ? 8 : 0 })).Rows[0]!["DayID"]!);
         Assert.NotEqual(0, (await Api.Post("Timesheets", "SaveHoliday", new { RecMode = "InsertHoliday", DayID = 0, HolidayWeekendDate = $"26/01/{year}", DayType = 1, DayComment = "Again" })).Status);
+        Api.Failed(await Api.Post("Timesheets", "SaveHoliday", new { RecMode = "InsertHoliday", DayID = 0, HolidayWeekendDate = $"{year}-08-15", DayType = 1, DayComment = "Independence Day" }));
 
         var days = (await Api.Post("Timesheets", "GetHolidays", new { DayID = 0, Year = year })).Rows;
         Assert.Equal(new[] { "Republic Day", "Working Saturday" }, days.Select(r => (string?)r!["DayComment"]));

@@ -35,6 +35,7 @@ public class CustomerProjectTests
         var dup = await Api.Post("MemberData", "SaveCustomer", new { RecMode = "I", CustomerID = a, CompanyName = "Other", Address = new { } });
         Assert.NotEqual(0, dup.Status);
         Assert.Contains("already exists", dup.ErrMsg);
+        Api.Failed(await Api.Post("MemberData", "SaveCustomer", new { RecMode = "I", CustomerID = Api.TooLong, CompanyName = "Long", Address = new { } }));
 
         Assert.Equal(0, (await Api.Post("MemberData", "SaveCustomer", new { RecMode = "U", CustomerID = a, CompanyName = "Renamed", GSTNumber = "27AAA", IsActive = 1, Address = new { Address = "9 Ring", City = "Thane", StateID = 1 } })).Status);
         var one = Assert.Single((await Api.Post("MemberData", "GetCustomers", new { CustomerID = a })).Rows)!;
@@ -43,6 +44,7 @@ public class CustomerProjectTests
         Assert.Contains(a, Column(await Api.Post("MemberData", "GetCustomerList", new { }), "CustomerID"));
 
         await Api.Post("MemberData", "DeleteCustomer", new { CustomerID = b });
+        Api.Failed(await Api.Post("MemberData", "DeleteCustomer", new { CustomerID = Api.TooLong }));
         Assert.Empty((await Api.Post("MemberData", "GetCustomers", new { CustomerID = b })).Rows);
     }
 
@@ -78,8 +80,10 @@ public class CustomerProjectTests
         Assert.Equal(("Portal v2", "01-05-2026 00:00:00", null), ((string?)one["ProjectName"], (string?)one["StartDate"], (string?)one["EndDate"]));
         Assert.Null(Assert.Single((await Api.Post("Projects", "GetProjects", new { ProjectID = b })).Rows)!["StartDate"]);
         Assert.Contains(b, Column(await Api.Post("Projects", "GetProjects", new { }), "ProjectID"));
+        Api.Failed(await Api.Post("Projects", "SaveProject", new { RecMode = "I", ProjectID = Api.TooLong, ProjectName = "Long", CustomerID = customer, IsActive = 1 }));
 
         await Api.Post("Projects", "DeleteProject", new { ProjectID = b });
+        Api.Failed(await Api.Post("Projects", "DeleteProject", new { ProjectID = Api.TooLong }));
         Assert.Empty((await Api.Post("Projects", "GetProjects", new { ProjectID = b })).Rows);
     }
 
@@ -97,8 +101,14 @@ public class CustomerProjectTests
         var ratios = await Api.Post("Projects", "GetProjectBillingRatios", new { ProjectID = project });
         Assert.Equal(new[] { e1, e2 }.Order(), Column(ratios, "EmployeeID").Order());
         Assert.Equal(1.5m, (decimal)ratios.Rows.Single(r => (string?)r!["EmployeeID"] == e1)!["OnSiteRatio"]!);
+        Api.Failed(await Api.Post("Projects", "SaveBillingRatios", new[]
+        {
+            new { RecMode = "U", ProjectID = project, EmployeeID = e1, StartDate = "01/04/2026", OnSiteRatio = 1.5m, OffSiteRatio = 1m },
+            new { RecMode = "I", ProjectID = project, EmployeeID = Api.TooLong, StartDate = "01/04/2026", OnSiteRatio = 1m, OffSiteRatio = 1m },
+        }));
 
         await Api.Post("Projects", "DeleteBR", new { ProjectID = project, EmployeeID = e2, StartDate = "01/04/2026" });
+        Api.Failed(await Api.Post("Projects", "DeleteBR", new { ProjectID = Api.TooLong, EmployeeID = e1, StartDate = "01/04/2026" }));
         Assert.Equal(new[] { e1 }, Column(await Api.Post("Projects", "GetProjectBillingRatios", new { ProjectID = project }), "EmployeeID"));
     }
 

@@ -47,6 +47,7 @@ public class TicketTests
         var one = await Ticket(a);
         Assert.Equal(("Login fails on Safari", 1, New, customer), ((string?)one["ShortTitle"], (int)one["PriorityID"]!, (int)one["TicketStatusID"]!, (string?)one["CustomerID"]));
         Assert.Contains(c, await Ids("GetTickets", new { TicketID = 0 }));
+        Api.Failed(await Api.Post("Tickets", "SaveTicket", new { RecMode = "UpdateTicket", TicketID = a, ProjectID = project, ShortTitle = "Dated", TicketDate = "2026-03-01", LoggedInUserID = "admin" }));
 
         // a team member sees the project's tickets, an assignee the ticket assigned to it, a contact its customer's
         Assert.Equal(new[] { b, a }, await Ids("GetTicketsByUserID", new { LoggedInUserID = member }));
@@ -98,6 +99,7 @@ public class TicketTests
         await Api.Post("Tickets", "PostResolutionComments", new { TicketID = ticket, Comments = "Works now", LoggedInUserID = "admin" });
         await Api.Post("Tickets", "CloseTicket", new { TicketID = ticket, LoggedInUserID = "admin" });
         Assert.Equal(Closed, (int)(await Ticket(ticket))["TicketStatusID"]!);
+        Api.Failed(await Api.Post("Tickets", "CloseTicket", new { TicketID = ticket, LoggedInUserID = Api.TooLong }));
         Assert.Equal(0, (await Api.PostVerdict("Tickets", "ReopenTicket", new { TicketID = ticket, ReasonForReopen = "Broke again", LoggedInUserID = "admin" })).Status);
         Assert.Equal(Reopened, (int)(await Ticket(ticket))["TicketStatusID"]!);
         Assert.NotEqual(0, (await Api.PostVerdict("Tickets", "ReopenTicket", new { TicketID = ticket, ReasonForReopen = "Again", LoggedInUserID = "admin" })).Status);
@@ -122,6 +124,7 @@ public class TicketTests
         Assert.Equal(bytes[0], Convert.FromBase64String((string)pdf["File"]!));
         Assert.Equal("application/pdf", (string?)pdf["FileContentType"]);
         Assert.Equal(bytes[1], Convert.FromBase64String((string)(await Api.Post("Tickets", "GetTicketFile", new { TicketFileID = ids[1] })).Rows[0]!["File"]!));
+        Api.Failed(await Api.Post("Tickets", "SaveTicketFile", new { RecMode = "InsertTicketFile", FileName = "notes.txt", File = "not base64!" }));
     }
 
     [Fact]
@@ -142,9 +145,15 @@ public class TicketTests
         var team = (await Api.Post("Tickets", "GetTicketAssignment", new { TicketID = ticket })).Rows;
         Assert.Equal(new[] { 6m, 2.5m }, team.Select(r => (decimal)r!["AssignedHours"]!));
         Assert.Equal(2, (int)(await Ticket(ticket))["TicketStatusID"]!);
+        Api.Failed(await Api.Post("Tickets", "SaveTicketAssignment", new[]
+        {
+            new { RecMode = "UpdateTicketAssignment", TicketID = ticket, AssignedToUserID = u1, AssignedHours = 6m, AdditionalHours = 0m, LoggedInUserID = "admin" },
+            new { RecMode = "InsertTicketAssignment", TicketID = ticket, AssignedToUserID = Api.TooLong, AssignedHours = 1m, AdditionalHours = 0m, LoggedInUserID = "admin" },
+        }));
 
         Assert.Equal(0, (await Api.Post("Tickets", "DeleteTicketAssignment", new { TicketID = ticket, TicketAssignmentID = (long)team[1]!["TicketAssignmentID"]!, LoggedInUserID = "admin" })).Status);
         Assert.Equal(new[] { u1 }, (await Api.Post("Tickets", "GetTicketAssignment", new { TicketID = ticket })).Rows.Select(r => (string?)r!["AssignedToUserID"]));
+        Api.Failed(await Api.Post("Tickets", "DeleteTicketAssignment", new { TicketID = ticket, TicketAssignmentID = (long)team[0]!["TicketAssignmentID"]!, LoggedInUserID = Api.TooLong }));
     }
 
     [Fact]

@@ -35,6 +35,7 @@ public class TimesheetTests
         var (_, _, _, ticket, user) = await Booking();
         var ids = await BookTwo(ticket, user);
         Assert.Equal(2, ids.Count);
+        Api.Failed(await Api.Post("Timesheets", "BookTimesheets", new[] { Line(ticket, user, "02/03/2026", 3m, ids[0]), Line(ticket, user, "04/03/2026", 100000m) }));
 
         var refused = await Api.Post("Timesheets", "BookTimesheets", new[] { Line(ticket, user, "04/03/2026", 1m), Line(ticket, user, "05/03/2026", 2m) });
         Assert.Equal("1,0", (string?)refused.Rows[0]!["Flag"]);
@@ -46,6 +47,7 @@ public class TimesheetTests
         var march3 = (await Api.Post("Timesheets", "GetTimesheetsByUserID", new { LoggedInUserID = user, StartDate = "03/03/2026", EndDate = "03/03/2026" })).Rows;
         Assert.Equal(2.5m, (decimal)Assert.Single(march3)!["Hours"]!);
         Assert.Equal(0, (await Api.PostVerdict("Timesheets", "DeleteTS", new { TimesheetID = ids[0], LoggedInUserID = user })).Status);
+        Api.Failed(await Api.Post("Timesheets", "DeleteTS", new { TimesheetID = ids[1], LoggedInUserID = Api.TooLong }));
         Assert.Equal(2, (await Api.Post("Timesheets", "GetTimesheetsByUserID", new { LoggedInUserID = user })).Rows.Count);
     }
 
@@ -91,11 +93,15 @@ public class TimesheetTests
             Assert.Equal((11m, 2, 1), ((decimal)data["Table"]![0]!["TotalHours"]!, data["Table1"]!.AsArray().Count, data["Table2"]!.AsArray().Count));
         }
 
+        Api.Failed(await Api.Post("Timesheets", "SubmitGenTimesheets", new { GenTSID = gen, CustomerID = customer, GeneratedBy = "admin" }));
         Assert.Equal(0, (await Api.Post("Timesheets", "SubmitGenTimesheets", SubmitBody(customer, gen, lines))).Status);
+        Api.Failed(await Api.Post("Timesheets", "SavePendingTimesheets", GenSheet(Api.TooLong, project, gen, lines, 2m)));
         Assert.Equal(0, (await Api.Post("Timesheets", "SavePendingTimesheets", GenSheet(customer, project, gen, lines, 2m, fixedTicket))).Status);
+        Api.Failed(await Api.Post("Timesheets", "ApproveGenTimesheets", new { GenTSID = gen, CustomerID = customer, GeneratedBy = "admin" }));
         Assert.NotEqual(0, (await Api.Post("Timesheets", "SaveAppTSInvoiceNo", new { GenTSID = gen, InvoiceNo = "INV-7", LoggedInUserID = "admin" })).Status);
         Assert.Equal(0, (await Api.Post("Timesheets", "ApproveGenTimesheets", GenSheet(customer, project, gen, lines, 2m))).Status);
         Assert.Equal(0, (await Api.Post("Timesheets", "SaveAppTSInvoiceNo", new { GenTSID = gen, InvoiceNo = "INV-7", LoggedInUserID = "admin" })).Status);
+        Api.Failed(await Api.Post("Timesheets", "SaveAppTSInvoiceNo", new { GenTSID = gen, InvoiceNo = Api.TooLong, LoggedInUserID = "admin" }));
 
         var approved = Assert.Single((await Api.Post("Timesheets", "GetSavedTimesheets", new { GenTSID = gen })).Rows)!;
         Assert.Equal((4, "INV-7", 9m), ((int)approved["GenTSStatus"]!, (string?)approved["InvoiceNo"], (decimal)approved["TotalHours"]!));
@@ -103,6 +109,7 @@ public class TimesheetTests
         Assert.Empty((await Api.Post("Timesheets", "GetFixedHoursForGenTimesheets", period)).Rows);
         Assert.Equal(91m, (decimal)(await Api.Post("Timesheets", "GetAMCSummary", new { CustomerID = customer, StartDate = "01/04/2026", EndDate = "30/04/2026", LoggedInUserID = "admin" })).Rows[0]!["BalanceHours"]!);
         Assert.Equal(amc, (int)approved["CustomerAMCID"]!);
+        Api.Failed(await Api.Post("Timesheets", "SaveGenTimesheets", GenSheet(customer, project, 0, lines, 100000m)));
     }
 
     [Fact]
