@@ -1679,7 +1679,8 @@ namespace GalvaTia
                 string strFileContentType = "";
                 byte[] bFileData;
 
-                strFileExtension = strFileName.LastIndexOf(".") >= 0 ? strFileName.Substring(strFileName.LastIndexOf(".")) : "";
+                int extensionIndex = strFileName.LastIndexOf(".");
+                strFileExtension = extensionIndex >= 0 ? strFileName.Substring(extensionIndex) : "";
 
                 switch (strFileExtension.ToLower())
                 {
