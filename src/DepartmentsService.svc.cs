@@ -51,10 +51,10 @@ namespace GalvaTia
                
                 DataSet ds = new DataSet();
 
-                DBParameter DeparemntIDPara = new DBParameter("@id", departmentID);
+                DBParameter DepartmentIDPara = new DBParameter("@id", departmentID);
                
                 DBParameterCollection paraColl = new DBParameterCollection();
-                paraColl.Add(DeparemntIDPara);
+                paraColl.Add(DepartmentIDPara);
 
                 ds = _DBHelper.ExecuteDataSet("GetDepartments", paraColl, CommandType.StoredProcedure);
 

@@ -30,10 +30,10 @@ namespace GalvaTia
                 string jsondetails = GetStringFromStream(id);
                 if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
-                Project objProduct = Newtonsoft.Json.JsonConvert.DeserializeObject<Project>(jsondetails);
-                if (objProduct != null)
+                Project objProject = Newtonsoft.Json.JsonConvert.DeserializeObject<Project>(jsondetails);
+                if (objProject != null)
                 {
-                    ProjectID = objProduct.ProjectID;
+                    ProjectID = objProject.ProjectID;
                 }
 
 
@@ -429,10 +429,10 @@ namespace GalvaTia
                 string jsondetails = GetStringFromStream(id);
                 if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
-                BillingRatios objProduct = Newtonsoft.Json.JsonConvert.DeserializeObject<BillingRatios>(jsondetails);
-                if (objProduct != null)
+                BillingRatios objBR = Newtonsoft.Json.JsonConvert.DeserializeObject<BillingRatios>(jsondetails);
+                if (objBR != null)
                 {
-                    ProjectID = objProduct.ProjectID;
+                    ProjectID = objBR.ProjectID;
                 }
 
 

@@ -28,10 +28,10 @@ namespace GalvaTia
                 string jsondetails = GetStringFromStream(id);
                 if (String.IsNullOrEmpty(jsondetails)) jsondetails = "{}";
 
-                SubModule objProduct = Newtonsoft.Json.JsonConvert.DeserializeObject<SubModule>(jsondetails);
-                if (objProduct != null)
+                SubModule objSubModule = Newtonsoft.Json.JsonConvert.DeserializeObject<SubModule>(jsondetails);
+                if (objSubModule != null)
                 {
-                    SubModuleID = objProduct.SubModuleID;
+                    SubModuleID = objSubModule.SubModuleID;
                 }
 
 
