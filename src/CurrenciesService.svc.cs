@@ -95,8 +95,8 @@ namespace GalvaTia
             {
                 string Desc = "";
                 int ApproxPayInDays = 0;
-                decimal RatePerKM = default(decimal), RatePerKMBike = default(decimal), LunchPerPerson = default(decimal), SnacksPerPerson = default(decimal), DinnerPerPerson = default(decimal);
-                decimal MinAmtForOtherRemarksReqd = default(decimal);
+                decimal RatePerKM = 0, RatePerKMBike = 0, LunchPerPerson = 0, SnacksPerPerson = 0, DinnerPerPerson = 0;
+                decimal MinAmtForOtherRemarksReqd = 0;
                 
                 string msg = GetStringFromStream(CurrData);
 

@@ -26,7 +26,7 @@ namespace GalvaTia
         public MemberData()
         {
             this.objLogger = log4net.LogManager.GetLogger(typeof(MemberData));
-            _DBHelper = _DBHelper = new DBHelper(ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
+            _DBHelper = new DBHelper(ConfigurationManager.ConnectionStrings["sqlCon"].ConnectionString, "System.Data.SqlClient");
         }
 
         #endregion
@@ -620,15 +620,15 @@ namespace GalvaTia
                     nCountryID = objState.StateID;
                 }
 
-                DataSet dsGetStates = new DataSet();
+                DataSet dsGetCountries = new DataSet();
                 DBParameter objParam1 = new DBParameter("@CountryID", nCountryID);
 
                 DBParameterCollection objParamCollection = new DBParameterCollection();
                 objParamCollection.Add(objParam1);
 
-                dsGetStates = _DBHelper.ExecuteDataSet("GetCountries", objParamCollection, CommandType.StoredProcedure);
+                dsGetCountries = _DBHelper.ExecuteDataSet("GetCountries", objParamCollection, CommandType.StoredProcedure);
 
-                objReturn = GetReturnObject(dsGetStates);
+                objReturn = GetReturnObject(dsGetCountries);
 
                 objLogger.Info("GetCountries executed.");
             }
@@ -1174,7 +1174,7 @@ namespace GalvaTia
         public Stream DeleteCustomerContact(Stream custContactIDData)
         {
             string sJSONString = "";
-            int nUserID = 0;
+            int nConID = 0;
 
             ReturnObject objReturn = new ReturnObject();
             try
@@ -1186,12 +1186,12 @@ namespace GalvaTia
                 CustomerContact objCust = JsonConvert.DeserializeObject<CustomerContact>(strJSONString);
                 if (objCust != null)
                 {
-                    nUserID = objCust.CustomerContactID;
+                    nConID = objCust.CustomerContactID;
                 }
 
                 DataSet dsDeleteCustomerContact = new DataSet();
 
-                DBParameter objParam1 = new DBParameter("@CustomerContactID", nUserID);
+                DBParameter objParam1 = new DBParameter("@CustomerContactID", nConID);
                 DBParameterCollection objParamCollection = new DBParameterCollection();
                 objParamCollection.Add(objParam1);
 
@@ -1204,11 +1204,11 @@ namespace GalvaTia
                 objReturn.Status = 0;
                 objReturn.ErrMsg = "";
 
-                objLogger.Info("DeleteCustomerContact executed for ID: " + nUserID.ToString());
+                objLogger.Info("DeleteCustomerContact executed for ID: " + nConID.ToString());
             }
             catch (Exception ex)
             {
-                objLogger.Error("DeleteCustomerContact Error for ID:" + nUserID.ToString(), ex);
+                objLogger.Error("DeleteCustomerContact Error for ID:" + nConID.ToString(), ex);
                 objReturn.Data = "";
                 objReturn.Status = -1;
                 objReturn.ErrMsg = ex.Message;
@@ -1291,7 +1291,7 @@ namespace GalvaTia
                 string strDesignation = "";
                 string strPersEmail = "";
                 string strCAddress = "";
-                string strCtiy = "";
+                string strCity = "";
                 string strPIN = "";
                 string strAadhaar = "";
                 string strPanCard = "";
@@ -1299,7 +1299,7 @@ namespace GalvaTia
                 string strMobile1 = "";
                 string strMobile2 = "";
                 string strPAddress = "";
-                string strPCtiy = "";
+                string strPCity = "";
                 string strPPIN = "";
                 string strCPLandline = "";
                 string strCPMobile1 = "";
@@ -1339,15 +1339,15 @@ namespace GalvaTia
                 int nIsProjMgr = 0;
                 int nIsHR = 0;
                 int nYearOfPassing = 0;
-                int? nMSCertYOfPas = default(int?);
-                int? nPrevMonthsWorked = default(int?);
+                int? nMSCertYOfPas = null;
+                int? nPrevMonthsWorked = null;
 
-                DateTime? dtLeaveDate = default(DateTime?);
-                DateTime? dtBirthDate = default(DateTime?);
-                DateTime? dtAnnDate = default(DateTime?);
-                DateTime? dtJoinDate = default(DateTime?);
-                DateTime? dtConfDate = default(DateTime?);
-                DateTime? dtPassExpDate = default(DateTime?);
+                DateTime? dtLeaveDate = null;
+                DateTime? dtBirthDate = null;
+                DateTime? dtAnnDate = null;
+                DateTime? dtJoinDate = null;
+                DateTime? dtConfDate = null;
+                DateTime? dtPassExpDate = null;
 
                 string strJSONString = GetStringFromStream(empData);
                 if (string.IsNullOrEmpty(strJSONString))
@@ -1403,7 +1403,7 @@ namespace GalvaTia
                     //current address
                     nCAddressID = objEmp.AddressID;
                     strCAddress = objEmp.CAddress.Address;
-                    strCtiy = objEmp.CAddress.City;
+                    strCity = objEmp.CAddress.City;
                     strPIN = objEmp.CAddress.PIN;
                     nCStateID = objEmp.CAddress.StateID;
                     strLandline = objEmp.CAddress.LandlineNo;
@@ -1413,7 +1413,7 @@ namespace GalvaTia
                     // permanent Address
                     nPAddressID = objEmp.PAddressID;
                     strPAddress = objEmp.PAddress.Address;
-                    strPCtiy = objEmp.PAddress.City;
+                    strPCity = objEmp.PAddress.City;
                     strPPIN = objEmp.PAddress.PIN;
                     nPStateID = objEmp.PAddress.StateID;
                     strCPLandline = objEmp.PAddress.LandlineNo;
@@ -1508,7 +1508,7 @@ namespace GalvaTia
                 
                 objParamCollection.Add(new DBParameter("@AddressID", nCAddressID));
                 objParamCollection.Add(new DBParameter("@Address", strCAddress));
-                objParamCollection.Add(new DBParameter("@City", strCtiy));
+                objParamCollection.Add(new DBParameter("@City", strCity));
                 objParamCollection.Add(new DBParameter("@PIN", strPIN));
                 objParamCollection.Add(new DBParameter("@StateID", nCStateID));
                 objParamCollection.Add(new DBParameter("@LandlineNo", strLandline));
@@ -1519,7 +1519,7 @@ namespace GalvaTia
 
                 objParamCollection.Add(new DBParameter("@PAddressID", nPAddressID));
                 objParamCollection.Add(new DBParameter("@PAddress", strPAddress));
-                objParamCollection.Add(new DBParameter("@PCity", strPCtiy));
+                objParamCollection.Add(new DBParameter("@PCity", strPCity));
                 objParamCollection.Add(new DBParameter("@PPIN", strPPIN));
                 objParamCollection.Add(new DBParameter("@PStateID", nPStateID));
                 objParamCollection.Add(new DBParameter("@PLandlineNo", strCPLandline));
@@ -1938,8 +1938,8 @@ namespace GalvaTia
                 string strRecMode = "";
                 string strCustID = "";
                 string strProjID = "";
-                DateTime? dtAMCStart = default(DateTime?);
-                DateTime? dtAMCEnd = default(DateTime?);
+                DateTime? dtAMCStart = null;
+                DateTime? dtAMCEnd = null;
 
 
                 string strJSONString = GetStringFromStream(custAMCData);
@@ -2228,8 +2228,8 @@ namespace GalvaTia
                 string strInvoiceNo = "";
                 string strRemarks = "";
 
-                DateTime? dtPaid = default(DateTime?);
-                DateTime? dtInvDate = default(DateTime?);
+                DateTime? dtPaid = null;
+                DateTime? dtInvDate = null;
                 DateTime dtAMCLineDate;
                 decimal nPurDays = 0;
                 decimal nPurHours = 0;
@@ -2243,7 +2243,7 @@ namespace GalvaTia
                     foreach (CustomerAMCLines objAMCLine in objCustAMCLines)
                     {
                         nCntr++;
-                        dtInvDate = default(DateTime?);
+                        dtInvDate = null;
 
                         strRecMode = objAMCLine.RecMode;
                         nCustAMCID = objAMCLine.CustAMCID;
@@ -2318,7 +2318,7 @@ namespace GalvaTia
         {
             string sJSONString = "";
             int nCustAMCID = 0;
-            DateTime? dtLineDate = default(DateTime?);
+            DateTime? dtLineDate = null;
             ReturnObject objReturn = new ReturnObject();
 
             try
@@ -2488,27 +2488,27 @@ namespace GalvaTia
                 string strRecMode = "";
                 string strCustID = "";
 
-                DateTime? dtBREPDate = default(DateTime?);
-                DateTime? dtBREPDueDate = default(DateTime?);
-                DateTime? dtBREPPaidDate = default(DateTime?);
+                DateTime? dtBREPDate = null;
+                DateTime? dtBREPDueDate = null;
+                DateTime? dtBREPPaidDate = null;
                 decimal nBREPAmt = 0;
 
                 string strJSONString = GetStringFromStream(custBREPData);
                 if (string.IsNullOrEmpty(strJSONString))
                     strJSONString = "";
 
-                CustomerBREPDetails objCustALines = JsonConvert.DeserializeObject<CustomerBREPDetails>(strJSONString, new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture } } });
-                if (objCustALines != null)
+                CustomerBREPDetails objCustBREP = JsonConvert.DeserializeObject<CustomerBREPDetails>(strJSONString, new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "dd/MM/yyyy", Culture = CultureInfo.InvariantCulture } } });
+                if (objCustBREP != null)
                 {
-                    strRecMode = objCustALines.RecMode;
-                    nCustBRPID = objCustALines.CustBREPID;
-                    strCustID = objCustALines.CustomerID;
-                    nProductID = objCustALines.ProductID;
-                    dtBREPDate = objCustALines.BREPDate;
-                    dtBREPDueDate = objCustALines.BREPDueDate;
-                    dtBREPPaidDate = objCustALines.BREPPaidDate;
-                    nBREPAmt = objCustALines.BREPAmount;
-                    strCreatedBy = objCustALines.CreatedBy;
+                    strRecMode = objCustBREP.RecMode;
+                    nCustBRPID = objCustBREP.CustBREPID;
+                    strCustID = objCustBREP.CustomerID;
+                    nProductID = objCustBREP.ProductID;
+                    dtBREPDate = objCustBREP.BREPDate;
+                    dtBREPDueDate = objCustBREP.BREPDueDate;
+                    dtBREPPaidDate = objCustBREP.BREPPaidDate;
+                    nBREPAmt = objCustBREP.BREPAmount;
+                    strCreatedBy = objCustBREP.CreatedBy;
                 }
 
                 DataSet dsSaveCustomerBREP = new DataSet();
@@ -2827,7 +2827,7 @@ namespace GalvaTia
                 int nAllowTimesheetForLastDays = 0;
                 int nAllowODForDays = 0;
                 int nAllowLeaveReqForNextDays = 0;
-                DateTime ?  dtPeriodLockDate = default(DateTime?);
+                DateTime ?  dtPeriodLockDate = null;
                 
                 string strJSONString = GetStringFromStream(settingsData);
                 if (string.IsNullOrEmpty(strJSONString))
@@ -3099,9 +3099,9 @@ namespace GalvaTia
             try
             {
                 int nGradeID = 0;
-                DateTime? dtStartDate = default(DateTime?);
-                DateTime? dtEndDate = default(DateTime?);
-                DateTime? dtOldStartDate = default(DateTime?);
+                DateTime? dtStartDate = null;
+                DateTime? dtEndDate = null;
+                DateTime? dtOldStartDate = null;
                 string strRecMode = "";
 
                 string strJSONString = GetStringFromStream(EmpGradeData);
@@ -3119,7 +3119,7 @@ namespace GalvaTia
                     foreach (EmployeeGrading emp in objEmpGrade)
                     {
                         nCntr++;
-                        dtStartDate = default(DateTime?);
+                        dtStartDate = null;
                         strRecMode = emp.RecMode;
                         strEmpID = emp.EmployeeID;
                         nGradeID = emp.GradeID;
@@ -3183,7 +3183,7 @@ namespace GalvaTia
             try
             {
                 string strLoggedInUserID = "";
-                DateTime? dtStartDate = default(DateTime?);
+                DateTime? dtStartDate = null;
                 string strJSONString = GetStringFromStream(EmpGradeData);
                 if (string.IsNullOrEmpty(strJSONString))
                     strJSONString = "";
