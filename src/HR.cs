@@ -73,7 +73,7 @@ namespace GalvaTia
             return GetStreamFromString(data);
         }
 
-        public System.IO.Stream SaveApprovalConfig(System.IO.Stream ODData)
+        public System.IO.Stream SaveApprovalConfig(System.IO.Stream AppConfigData)
         {
             string data = "";
             string UserID = "";
@@ -86,10 +86,10 @@ namespace GalvaTia
                 string FirstApproval = "";
                 string SecondApproval = "";               
 
-                string ODConfigData = GetStringFromStream(ODData);
-                if (string.IsNullOrEmpty(ODConfigData)) ODConfigData = "";
+                string AppConfigData_In = GetStringFromStream(AppConfigData);
+                if (string.IsNullOrEmpty(AppConfigData_In)) AppConfigData_In = "";
 
-                ApprovalConfig obj = JsonConvert.DeserializeObject<ApprovalConfig>(ODConfigData);
+                ApprovalConfig obj = JsonConvert.DeserializeObject<ApprovalConfig>(AppConfigData_In);
 
                 if (obj != null)
                 {
@@ -310,7 +310,7 @@ namespace GalvaTia
                 string ClientContactNumber = "";
                 string Destination = "";
                 string Purpose = "";
-                string ProectMgrId = "";
+                string ProjectMgrId = "";
                 string CurrencyCode = "";
                 decimal OutOfMumbaiTravelCost = 0;
                 decimal LocalConveyanceCost = 0;
@@ -328,11 +328,11 @@ namespace GalvaTia
                     TRID = obj.TravelRequestID;
                     ProjectID = obj.ProjectID;
                     ClientContactNumber = obj.ClientContactNumber;
-                    FromDate = obj.FromDate as DateTime?;
-                    ToDate = obj.ToDate as DateTime?;
+                    FromDate = obj.FromDate;
+                    ToDate = obj.ToDate;
                     Destination = obj.Destination;
                     Purpose = obj.Purpose;
-                    ProectMgrId = obj.ProjectMgrEmployeeID;
+                    ProjectMgrId = obj.ProjectMgrEmployeeID;
                     OutOfMumbaiTravelCost = obj.OutOfMumbaiTravelCost;
                     LocalConveyanceCost = obj.LocalConveyanceCost;                    
                     FoodCost = obj.FoodCost;
@@ -352,7 +352,7 @@ namespace GalvaTia
                 DBParameter pToDate = new DBParameter("@ToDate", ToDate, DbType.DateTime);
                 DBParameter pDestination = new DBParameter("@Destination", Destination);
                 DBParameter pPurpose = new DBParameter("@Purpose", Purpose);
-                DBParameter pProjMgrID = new DBParameter("@ProjectMgrID", ProectMgrId);
+                DBParameter pProjMgrID = new DBParameter("@ProjectMgrID", ProjectMgrId);
 
                 DBParameter pOutOfMumbaiTravCost = new DBParameter("@OutOfMumbaiTravelCost", OutOfMumbaiTravelCost, DbType.Decimal);
 
@@ -521,10 +521,10 @@ namespace GalvaTia
             {
                 string RejRemarks = "";
 
-                string TRData_RData = GetStringFromStream(TRData);
-                if (string.IsNullOrEmpty(TRData_RData)) TRData_RData = "";
+                string TRData_In = GetStringFromStream(TRData);
+                if (string.IsNullOrEmpty(TRData_In)) TRData_In = "";
 
-                TravelRequest obj = JsonConvert.DeserializeObject<TravelRequest>(TRData_RData);
+                TravelRequest obj = JsonConvert.DeserializeObject<TravelRequest>(TRData_In);
                 if (obj != null)
                 {
                     TRID = obj.TravelRequestID;
@@ -644,8 +644,8 @@ namespace GalvaTia
                     ERID = obj.ExpenseRequestID;
                     ERDate = obj.ERDate;
                     EmpUserID = obj.EmpUserID;
-                    FromDate = obj.FromDate as DateTime?;
-                    ToDate = obj.ToDate as DateTime?;
+                    FromDate = obj.FromDate;
+                    ToDate = obj.ToDate;
                     CurrencyCode = obj.CurrencyCode;
                     UserID = obj.LoggedInUserID;
                 }
@@ -891,7 +891,7 @@ namespace GalvaTia
                 string ERData_In = GetStringFromStream(ERLineData);
                 if (string.IsNullOrEmpty(ERData_In)) ERData_In = "";
 
-                List<ExpenseRequestLine> objTElines = JsonConvert.DeserializeObject<List<ExpenseRequestLine>>(ERData_In,
+                List<ExpenseRequestLine> objERLines = JsonConvert.DeserializeObject<List<ExpenseRequestLine>>(ERData_In,
                                 new JsonConverter[] { new IsoDateTimeConverter() { DateTimeFormat = "dd/MM/yyyy", Culture = System.Globalization.CultureInfo.InvariantCulture } });
 
                 string RecMode = "";
@@ -914,16 +914,16 @@ namespace GalvaTia
                 string ReturnErrors = "";
                 int icount = 0;
 
-                if (objTElines != null)
+                if (objERLines != null)
                 {
-                    foreach (ExpenseRequestLine obj in objTElines)
+                    foreach (ExpenseRequestLine obj in objERLines)
                     {
                         icount++;
                         Dt = null;
                         RecMode = obj.RecMode;
                         ERDetailsID = obj.ERDetailsID;
                         ERID = obj.ExpenseRequestID;
-                        Dt = obj.Date as DateTime?;
+                        Dt = obj.Date;
                         ProjID = obj.ProjectID;
                         Product = obj.Product;
                         ExpType = obj.ExpenseTypeCode;
@@ -963,7 +963,7 @@ namespace GalvaTia
                         if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                         {
                             ReturnErrors = ReturnErrors + ds.Tables[0].Rows[0]["Count"].ToString() + ",";
-                            if (icount == objTElines.Count)
+                            if (icount == objERLines.Count)
                             {
                                 if (ReturnErrors != "") ReturnErrors = ReturnErrors.Remove(ReturnErrors.Length - 1);
                             }
@@ -1344,7 +1344,7 @@ namespace GalvaTia
                     Amount = obj.Amount;
                     Desc = obj.Description;
                     EmpUserID = obj.EmpID;
-                    Date = obj.Date as DateTime?;
+                    Date = obj.Date;
                     Type = obj.Type;
                     UserID = obj.LoggedInUserID;
                     CurrencyCode = obj.CurrencyCode;
@@ -1518,7 +1518,7 @@ namespace GalvaTia
                 if (obj != null)
                 {
                     COID = obj.CompOffRequestID;
-                    Date = obj.CODate as DateTime?;
+                    Date = obj.CODate;
                     Remarks = obj.Remarks;
                     HoursWorked = obj.HoursWorked;
                     ProjectMgrUserID = obj.ProjectMgrEmployeeID;
@@ -1683,10 +1683,10 @@ namespace GalvaTia
             {
                 string RejRemarks = "";
 
-                string COData_RData = GetStringFromStream(COData);
-                if (string.IsNullOrEmpty(COData_RData)) COData_RData = "";
+                string COData_In = GetStringFromStream(COData);
+                if (string.IsNullOrEmpty(COData_In)) COData_In = "";
 
-                CompOffRequest obj = JsonConvert.DeserializeObject<CompOffRequest>(COData_RData);
+                CompOffRequest obj = JsonConvert.DeserializeObject<CompOffRequest>(COData_In);
                 if (obj != null)
                 {
                     COID = obj.CompOffRequestID;
@@ -1811,7 +1811,7 @@ namespace GalvaTia
                     Days = obj.Days;
                     Desc = obj.Description;
                     EmpUserID = obj.EmpID;
-                    Date = obj.Date as DateTime?;
+                    Date = obj.Date;
                     Type = obj.LeaveTypeCode;
                     UserID = obj.LoggedInUserID;
                     AdjustInSal = obj.AdjustInSalary;
@@ -1881,8 +1881,8 @@ namespace GalvaTia
 
                 if (obj != null)
                 {
-                    FromDate = obj.FromDate as DateTime?;
-                    ToDate = obj.ToDate as DateTime?;
+                    FromDate = obj.FromDate;
+                    ToDate = obj.ToDate;
                     string[] EmpIds = obj.EmpID;
                     EmpIDs = String.Join(",", EmpIds);
                     LeaveType = obj.LeaveType;
@@ -2252,10 +2252,10 @@ namespace GalvaTia
             objLRLines_DT.Columns.Add("CompOff", typeof(decimal));
             objLRLines_DT.Columns.Add("LOP", typeof(decimal));
 
-            foreach (LeaveRequestWithLines tkt in objLRLines)
+            foreach (LeaveRequestWithLines objLine in objLRLines)
             {
-                objLRLines_DT.Rows.Add(new object[] {tkt.LeaveRequestID, tkt.FromDate, tkt.ToDate, tkt.NoOfDaysLeave,
-                                                     tkt.CL, tkt.SL, tkt.COFF, tkt.LOP});
+                objLRLines_DT.Rows.Add(new object[] {objLine.LeaveRequestID, objLine.FromDate, objLine.ToDate, objLine.NoOfDaysLeave,
+                                                     objLine.CL, objLine.SL, objLine.COFF, objLine.LOP});
             }
             return objLRLines_DT;
         }
@@ -2335,11 +2335,11 @@ namespace GalvaTia
 
                 DataSet ds = new DataSet();
 
-                DBParameter pTTicketID = new DBParameter("@LRID", LRID);
+                DBParameter pLRID = new DBParameter("@LRID", LRID);
                 DBParameter pUserID = new DBParameter("@LoggedInUserID", UserID);
 
                 DBParameterCollection dbParams = new DBParameterCollection();
-                dbParams.Add(pTTicketID);
+                dbParams.Add(pLRID);
                 dbParams.Add(pUserID);
 
                 ds = _DBHelper.ExecuteDataSet("CancelLeaveRequest", dbParams, CommandType.StoredProcedure);
@@ -2530,7 +2530,7 @@ namespace GalvaTia
                 string TData_In = GetStringFromStream(LRLineData);
                 if (string.IsNullOrEmpty(TData_In)) TData_In = "";
 
-                List<LeaveRequestLine> objTElines = JsonConvert.DeserializeObject<List<LeaveRequestLine>>(TData_In,
+                List<LeaveRequestLine> objLRLines = JsonConvert.DeserializeObject<List<LeaveRequestLine>>(TData_In,
                                 new JsonConverter[] { new IsoDateTimeConverter() { DateTimeFormat = "dd/MM/yyyy", Culture = System.Globalization.CultureInfo.InvariantCulture } });
 
                 string RecMode = "";
@@ -2544,9 +2544,9 @@ namespace GalvaTia
                 string ReturnErrors = "";
                 int icount = 0;
 
-                if (objTElines != null)
+                if (objLRLines != null)
                 {
-                    foreach (LeaveRequestLine obj in objTElines)
+                    foreach (LeaveRequestLine obj in objLRLines)
                     {
                         icount++;
                         FromDate = null;
@@ -2554,8 +2554,8 @@ namespace GalvaTia
                         RecMode = obj.RecMode;
                         LRDetailsID = obj.LRDetailsID;
                         LeaveRequestID = obj.LeaveRequestID;
-                        FromDate = obj.FromDate as DateTime?;
-                        ToDate = obj.ToDate as DateTime?;
+                        FromDate = obj.FromDate;
+                        ToDate = obj.ToDate;
                         NoOfDays = obj.NoOfDays;
                         LeaveType = obj.LeaveTypeCode;
                         PurposeOfLeave = obj.PurposeOfLeave;                        
@@ -2579,7 +2579,7 @@ namespace GalvaTia
                         if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                         {
                             ReturnErrors = ReturnErrors + ds.Tables[0].Rows[0]["Count"].ToString() + ",";
-                            if (icount == objTElines.Count)
+                            if (icount == objLRLines.Count)
                             {
                                 if (ReturnErrors != "") ReturnErrors = ReturnErrors.Remove(ReturnErrors.Length - 1);
                             }
