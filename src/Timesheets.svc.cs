@@ -126,11 +126,11 @@ namespace GalvaTia
                 if (string.IsNullOrEmpty(inputString))
                     inputString = "{}";
 
-                TSInternalStatus objY = JsonConvert.DeserializeObject<TSInternalStatus>(inputString);
+                TSInternalStatus objStatus = JsonConvert.DeserializeObject<TSInternalStatus>(inputString);
 
-                if (objY != null)
+                if (objStatus != null)
                 {
-                    intID = objY.TSInternalStatusID;
+                    intID = objStatus.TSInternalStatusID;
                 }
 
                 DataSet ds = new DataSet();
@@ -234,7 +234,7 @@ namespace GalvaTia
                                 if (flag != "")
                                     flag = flag.Remove(flag.Length - 1);
 
-                                if (!(message == "") && !(message == ","))
+                                if (message != "" && message != ",")
                                     message = message.Remove(message.Length - 1);
                             }
 
@@ -805,7 +805,7 @@ namespace GalvaTia
 
                 string strRecMode = "";
                 DateTime dStartDate, dEndDate;
-                int? custAMCID1 = 0;
+                int? custAMCID = 0;
 
                 string strSSR = "";
                 string strSSM = "";
@@ -821,7 +821,7 @@ namespace GalvaTia
                     dStartDate = objTS.StartDate;
                     dEndDate = objTS.EndDate;
                     strLoggedInUserID = objTS.GeneratedBy;
-                    custAMCID1 = objTS.CustomerAMCID;
+                    custAMCID = objTS.CustomerAMCID;
                     //Save GenTS
 
                     DBParameterCollection dbParameters = new DBParameterCollection();
@@ -833,8 +833,8 @@ namespace GalvaTia
                     dbParameters.Add(new DBParameter("@EndDate", dEndDate, DbType.DateTime));
                     dbParameters.Add(new DBParameter("@LoggedInUser", strLoggedInUserID));
 
-                    if (custAMCID1.HasValue)
-                        dbParameters.Add(new DBParameter("@CustomerAMCID", custAMCID1));
+                    if (custAMCID.HasValue)
+                        dbParameters.Add(new DBParameter("@CustomerAMCID", custAMCID));
 
                     DataSet ds = _DBHelper.ExecuteDataSet("SaveGenTimesheets", dbParameters, CommandType.StoredProcedure);
                     int count = 0;
@@ -1390,30 +1390,30 @@ namespace GalvaTia
             ReturnObject objReturn = new ReturnObject();
             try
             {
-                int intID1 = 0;
-                int intID2 = 0;
+                int intDayID = 0;
+                int intYear = 0;
 
 
                 string inputString = this.GetStringFromStream(id);
                 if (string.IsNullOrEmpty(inputString))
                     inputString = "{}";
 
-                Holiday objY = JsonConvert.DeserializeObject<Holiday>(inputString);
+                Holiday objDay = JsonConvert.DeserializeObject<Holiday>(inputString);
 
-                if (objY != null)
+                if (objDay != null)
                 {
-                    intID1 = objY.DayID;
-                    intID2 = objY.Year;
+                    intDayID = objDay.DayID;
+                    intYear = objDay.Year;
                 }
 
                 DataSet ds = new DataSet();
 
-                DBParameter dbYrIDParam1 = new DBParameter("@DayID", intID1);
-                DBParameter dbYrIDParam2 = new DBParameter("@Year", intID2);
+                DBParameter dbDayIDParam = new DBParameter("@DayID", intDayID);
+                DBParameter dbYearParam = new DBParameter("@Year", intYear);
 
                 DBParameterCollection dbParams = new DBParameterCollection();
-                dbParams.Add(dbYrIDParam1);
-                dbParams.Add(dbYrIDParam2);
+                dbParams.Add(dbDayIDParam);
+                dbParams.Add(dbYearParam);
 
                 ds = _DBHelper.ExecuteDataSet("GetHolidays", dbParams, CommandType.StoredProcedure);
                 objReturn = this.GetReturnObject(ds);
