@@ -686,10 +686,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
 
     private bool UpdateTicketUpdateIDInTicketFiles(long TicketFileID, long TicketUpdateID, string UserID)
     {
-        bool isSaved = false;
-
-        isSaved = true;
-        return isSaved;
+        return true;
     }
 
     /// <summary>
@@ -1073,19 +1070,19 @@ public class Tickets : CSPAPIBaseClass, ITickets
         ReturnObject objRet = new ReturnObject();
         try
         {
-            long ticAssgnID = 0;
+            long ticID = 0;
             string srData = GetStringFromStream(ticAssignData);
             if (string.IsNullOrEmpty(srData))
                 srData = "{}";
             TicketAssignment ticT = JsonConvert.DeserializeObject<TicketAssignment>(srData);
             if (ticT != null)
             {
-                ticAssgnID = ticT.TicketID;                
+                ticID = ticT.TicketID;                
             }
 
 
             System.Data.DataSet dsTickets = new System.Data.DataSet();
-            LFSDAL4NET.DBParameter dbTIC = new LFSDAL4NET.DBParameter("@TicketID", ticAssgnID);
+            LFSDAL4NET.DBParameter dbTIC = new LFSDAL4NET.DBParameter("@TicketID", ticID);
 
             LFSDAL4NET.DBParameterCollection dbPC = new LFSDAL4NET.DBParameterCollection();
             dbPC.Add(dbTIC);
@@ -1195,7 +1192,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
 
 
 
-    #endregion #region TicketAssignment
+    #endregion TicketAssignment
 
     #region TicketUpdates
 
@@ -1508,7 +1505,7 @@ public class Tickets : CSPAPIBaseClass, ITickets
     }
 #endregion TicketUpdates
 
-    #region Dashoboard
+    #region Dashboard
 
     /// <summary>
     /// Ver 1.0
@@ -1526,11 +1523,11 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
-                RoleID = D.RoleID;
+                loggedInUserID = objMember.LoggedInUserID;
+                RoleID = objMember.RoleID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
@@ -1571,10 +1568,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
+                loggedInUserID = objMember.LoggedInUserID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
@@ -1613,10 +1610,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
+                loggedInUserID = objMember.LoggedInUserID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
@@ -1655,10 +1652,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
+                loggedInUserID = objMember.LoggedInUserID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
@@ -1697,10 +1694,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
+                loggedInUserID = objMember.LoggedInUserID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
@@ -1739,10 +1736,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
+                loggedInUserID = objMember.LoggedInUserID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
@@ -1781,10 +1778,10 @@ public class Tickets : CSPAPIBaseClass, ITickets
             string sData = GetStringFromStream(userData);
             if (string.IsNullOrEmpty(sData))
                 sData = "";
-            Member D = JsonConvert.DeserializeObject<Member>(sData);
-            if (D != null)
+            Member objMember = JsonConvert.DeserializeObject<Member>(sData);
+            if (objMember != null)
             {
-                loggedInUserID = D.LoggedInUserID;
+                loggedInUserID = objMember.LoggedInUserID;
             }
 
             System.Data.DataSet dsWidgets = new System.Data.DataSet();
