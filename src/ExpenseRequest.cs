@@ -37,7 +37,7 @@ namespace GalvaTia
         [DataMember]
         public decimal TotalExpense { get; set; }
         /// <summary>
-        /// Carried apart from TotalExpense; the shown code does not derive one from the other.
+        /// Carried apart from TotalExpense; the services do not derive one from the other.
         /// </summary>
         [DataMember]
         public decimal NetPayable { get; set; }

@@ -81,7 +81,7 @@ namespace GalvaTia
         [DataMember]
         public decimal HotelAccommoCost { get; set; }
         /// <summary>
-        /// The shown code never computes TotalCost from the four cost members; whoever fills it
+        /// The services never compute TotalCost from the four cost members; whoever fills it
         /// must keep them consistent.
         /// </summary>
         [DataMember]
