@@ -55,10 +55,7 @@ namespace GalvaTia
         /// <returns></returns>
         protected string DataTableToJSONWithJSONNet(DataTable table)
         {
-            string JSONString = string.Empty;
-            JSONString = JsonConvert.SerializeObject(table,new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "dd-MM-yyyy HH:mm:ss" });
-
-            return JSONString;
+            return JsonConvert.SerializeObject(table,new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "dd-MM-yyyy HH:mm:ss" });
         }
 
         /// <summary>
@@ -118,19 +115,19 @@ namespace GalvaTia
         protected ReturnObject Get2ReturnObjects(DataSet ds)
         {
             ReturnObject obj = new ReturnObject();
-            string JSON1 = "";string JSON2 = "";
+            string JSONTables = "";string JSONTable = "";
             if (ds != null && ds.Tables.Count > 0)
             {
                 for (int i = 0; i < ds.Tables.Count - 1; i++)
                 {
-                    JSON2 = DataTableToJSONWithJSONNet(ds.Tables[i]);
-                    if (JSON1 != "")
-                        JSON1 = JSON1 + ",";
+                    JSONTable = DataTableToJSONWithJSONNet(ds.Tables[i]);
+                    if (JSONTables != "")
+                        JSONTables = JSONTables + ",";
 
-                    JSON1 = JSON1 + "\"Table" + Convert.ToInt16(i + 1).ToString() + "\":" + JSON2;
+                    JSONTables = JSONTables + "\"Table" + (i + 1).ToString() + "\":" + JSONTable;
                 }
             }
-            obj.Data = "{" + JSON1 + "}";
+            obj.Data = "{" + JSONTables + "}";
             if (ds != null && ds.Tables.Count > 0 && ds.Tables[ds.Tables.Count-1].Rows.Count > 0)
             {
                 obj.Status = Convert.ToInt32(ds.Tables[ds.Tables.Count - 1].Rows[0]["Status"]);
