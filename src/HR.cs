@@ -566,7 +566,7 @@ namespace GalvaTia
         #endregion
 
 
-        //Exprense Request
+        //Expense Request
         #region ER CRUD
         public System.IO.Stream GetExpenseRequests(System.IO.Stream TRData)
         {

@@ -19,7 +19,7 @@ namespace GalvaTia
         private DBHelper _DBHelper = null;
         #endregion
 
-        #region Construtor
+        #region Constructor
 
         /// <summary>
         /// Class Constructor
